@@ -783,7 +783,7 @@ namespace ZentaZoConfig
             // 
             this.m_toolStripMenuItemEnableAdvancedMode.Name = "m_toolStripMenuItemEnableAdvancedMode";
             this.m_toolStripMenuItemEnableAdvancedMode.Size = new System.Drawing.Size(278, 22);
-            this.m_toolStripMenuItemEnableAdvancedMode.Text = "Enable &Advanced Mode";
+            this.m_toolStripMenuItemEnableAdvancedMode.Text = global::ZentaZoConfig.Properties.Resources.EnableAdvanced;
             this.m_toolStripMenuItemEnableAdvancedMode.Click += new System.EventHandler(this.m_toolStripMenuItemEnableAdvancedMode_Click);
             // 
             // m_toolStripMenuItemRestoreFactoryDefaults

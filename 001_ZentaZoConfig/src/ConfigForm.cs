@@ -25,7 +25,7 @@ namespace ZentaZoConfig
 
         /// <summary>
         /// The framing whose controls are currently configured; Monosync and Bisync are recorded as
-        /// CharSync.
+        /// CharacterSync.
         /// </summary>
         private ZentaZo.ValneNia.Framing m_prevFraming;
         /// <summary>
@@ -60,7 +60,7 @@ namespace ZentaZoConfig
         /// </summary>
         private bool m_advancedMode = false;
         /// <summary>
-        /// Records which string entry was chosen while m_commCfg.Framing holds CharSync.
+        /// Records which string entry was chosen while m_commCfg.Framing holds CharacterSync.
         /// </summary>
         private bool m_monoSync = false;
         private bool m_biSync = false;
@@ -360,11 +360,11 @@ namespace ZentaZoConfig
             {
                 m_comboBoxCharSize.Items.Clear();
 
-                // CharSync outside advanced mode offers two sizes that depend on parity: 6 or 8
+                // CharacterSync outside advanced mode offers two sizes that depend on parity: 6 or 8
                 // when parity is None, otherwise 5 or 7, including when no parity is selected yet.
                 // The test needs the None resource to equal the designer item "None". With no
                 // framing selected the list is left unchanged.
-                if (m_commCfg.Framing == ValneNia.Framing.CharSync && !m_advancedMode)
+                if (m_commCfg.Framing == ValneNia.Framing.CharacterSync && !m_advancedMode)
                 {
                     if (m_comboBoxParity.SelectedItem != null && m_comboBoxParity.SelectedItem.Equals(global::ZentaZoConfig.Properties.Resources.None))
                     {
@@ -397,9 +397,9 @@ namespace ZentaZoConfig
             
             if (!m_advancedMode)
             {
-                // Outside advanced mode, a size of 0 is offered only for Unmarked and BOPSync. The
+                // Outside advanced mode, a size of 0 is offered only for Raw and ExternalSync. The
                 // raw and external sync configuration relies on that entry when it selects 0.
-                if (m_commCfg.Framing == ValneNia.Framing.Unmarked || m_commCfg.Framing == ValneNia.Framing.BOPSync)
+                if (m_commCfg.Framing == ValneNia.Framing.Raw || m_commCfg.Framing == ValneNia.Framing.ExternalSync)
                     m_comboBoxSyncChar.Items.Add(0);
 
                 m_comboBoxSyncChar.Items.Add(16);
@@ -426,17 +426,17 @@ namespace ZentaZoConfig
 
             m_comboBoxFraming.BeginUpdate();
 
-            // CharSync is followed by two plain string entries, "Monosync" and "Bisync". The
+            // CharacterSync is followed by two plain string entries, "Monosync" and "Bisync". The
             // framing handler, import and the advanced-mode switch identify them by text. Their
             // spelling must match those comparisons and the Monosync/Bisync resources.
             foreach (ValneNia.Framing f in Enum.GetValues(typeof(ValneNia.Framing)))
             {
-                if (f != ValneNia.Framing.Unknown)
+                if (f != ValneNia.Framing.Unspecified)
                 {
                     m_comboBoxFraming.Items.Add(f);
                 }
 
-                if (f == ValneNia.Framing.CharSync)
+                if (f == ValneNia.Framing.CharacterSync)
                 {
                     m_comboBoxFraming.Items.Add("Monosync");
                     m_comboBoxFraming.Items.Add("Bisync");
@@ -458,16 +458,16 @@ namespace ZentaZoConfig
             if (!m_advancedMode)
             {
                 // Outside advanced mode these two subtypes are offered RS-232 only. Every other
-                // subtype, and advanced mode, get all interfaces except Unknown.
+                // subtype, and advanced mode, get all interfaces except Unspecified.
                 if ((int)m_device.DeviceType == 0x5103 || (int)m_device.DeviceType == 0xE103)
                 {
-                    m_comboBoxElecIntf.Items.Add(ValneNia.Electrical.Rs232);
+                    m_comboBoxElecIntf.Items.Add(ValneNia.Electrical.RS232);
                 }
                 else
                 {
                     foreach (ValneNia.Electrical e in Enum.GetValues(typeof(ValneNia.Electrical)))
                     {
-                        if (e != ValneNia.Electrical.Unknown)
+                        if (e != ValneNia.Electrical.Unspecified)
                         {
                             m_comboBoxElecIntf.Items.Add(e);
                         }
@@ -478,7 +478,7 @@ namespace ZentaZoConfig
             {
                 foreach (ValneNia.Electrical e in Enum.GetValues(typeof(ValneNia.Electrical)))
                 {
-                    if (e != ValneNia.Electrical.Unknown)
+                    if (e != ValneNia.Electrical.Unspecified)
                     {
                         m_comboBoxElecIntf.Items.Add(e);
                     }
@@ -501,7 +501,7 @@ namespace ZentaZoConfig
             // ClockEncoding.ToString(), and readers convert back with Enum.Parse.
             foreach (string c in Enum.GetNames(typeof(ValneNia.ClockEncodingMethod)))
             {
-                if (c != Enum.GetName(typeof(ValneNia.ClockEncodingMethod), ValneNia.ClockEncodingMethod.Unknown))
+                if (c != Enum.GetName(typeof(ValneNia.ClockEncodingMethod), ValneNia.ClockEncodingMethod.Unspecified))
                 {
                     // Nrzi and Nrzisz are listed outside advanced mode only for the three subtypes
                     // tested below.
@@ -552,12 +552,12 @@ namespace ZentaZoConfig
             m_comboBoxIdleMode.BeginUpdate();
 
             // The three listed subtypes and advanced mode get every idle mode; all others get only
-            // FlagIdle and Mark.
+            // Sync and Mark.
             if ((int)m_device.DeviceType == 0x3514 || (int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104 || m_advancedMode)
             {
                 foreach (ValneNia.IdleMode mode in Enum.GetValues(typeof(ValneNia.IdleMode)))
                 {
-                    if (mode != ValneNia.IdleMode.Unknown)
+                    if (mode != ValneNia.IdleMode.Unspecified)
                     {
                         m_comboBoxIdleMode.Items.Add(mode);
                     }
@@ -565,7 +565,7 @@ namespace ZentaZoConfig
             }
             else
             {
-                m_comboBoxIdleMode.Items.Add(ValneNia.IdleMode.FlagIdle);
+                m_comboBoxIdleMode.Items.Add(ValneNia.IdleMode.Sync);
                 m_comboBoxIdleMode.Items.Add(ValneNia.IdleMode.Mark);
             }
 
@@ -583,7 +583,7 @@ namespace ZentaZoConfig
 
             foreach (ValneNia.AddressMode mode in Enum.GetValues(typeof(ValneNia.AddressMode)))
             {
-                if (mode != ValneNia.AddressMode.Unknown)
+                if (mode != ValneNia.AddressMode.Unspecified)
                 {
                     m_comboBoxSdlcAddrMode.Items.Add(mode);
                 }
@@ -671,11 +671,11 @@ namespace ZentaZoConfig
                 {
                     foreach (ValneNia.Crc crc in Enum.GetValues(typeof(ValneNia.Crc)))
                     {
-                        // The three listed subtypes get every polynomial except Unknown, and also
-                        // lose Bit32Ieee802 when the framing is SDLC.
-                        if (m_commCfg.Framing != ValneNia.Framing.Sdlc || crc != ValneNia.Crc.Bit32Ieee802)
+                        // The three listed subtypes get every polynomial except Unspecified, and also
+                        // lose Crc32 when the framing is SDLC.
+                        if (m_commCfg.Framing != ValneNia.Framing.Sdlc || crc != ValneNia.Crc.Crc32)
                         {
-                            if (crc != ValneNia.Crc.Unknown)
+                            if (crc != ValneNia.Crc.Unspecified)
                             {
                                 m_comboBoxCrcPoly.Items.Add(crc);
                             }
@@ -686,19 +686,19 @@ namespace ZentaZoConfig
                 {
                     if (m_commCfg.Framing == ValneNia.Framing.Sdlc)
                     {
-                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Bit16);
-                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Bit16CcittX25);
+                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Crc16);
+                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Ccitt);
                         // Preselecting fires the polynomial handler, which enables the CRC preset
-                        // because the choice is not Bit16. Framings not named here, such as async,
-                        // Unmarked and BOPSync, leave the list empty on these subtypes.
-                        m_comboBoxCrcPoly.SelectedItem = ValneNia.Crc.Bit16CcittX25;
+                        // because the choice is not Crc16. Framings not named here, such as async,
+                        // Raw and ExternalSync, leave the list empty on these subtypes.
+                        m_comboBoxCrcPoly.SelectedItem = ValneNia.Crc.Ccitt;
                     }                    
-                    else if (m_commCfg.Framing == ValneNia.Framing.CharSync || m_commCfg.Framing == ValneNia.Framing.ExtCharSync || 
-                             m_commCfg.Framing == ValneNia.Framing.Monosync || m_commCfg.Framing == ValneNia.Framing.Bisync)
+                    else if (m_commCfg.Framing == ValneNia.Framing.CharacterSync || m_commCfg.Framing == ValneNia.Framing.CharacterSyncNAH || 
+                             m_commCfg.Framing == ValneNia.Framing.CharacterSyncISO1745 || m_commCfg.Framing == ValneNia.Framing.CharacterSyncISO2111)
                     {
-                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Bit16);
-                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Bit32Ieee802);
-                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Bit16CcittX25);
+                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Crc16);
+                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Crc32);
+                        m_comboBoxCrcPoly.Items.Add(ValneNia.Crc.Ccitt);
                     }
                 }
 
@@ -708,7 +708,7 @@ namespace ZentaZoConfig
             {
                 foreach (ValneNia.Crc crc in Enum.GetValues(typeof(ValneNia.Crc)))
                 {
-                    if (crc != ValneNia.Crc.Unknown)
+                    if (crc != ValneNia.Crc.Unspecified)
                     {
                         m_comboBoxCrcPoly.Items.Add(crc);
                     }
@@ -726,7 +726,7 @@ namespace ZentaZoConfig
 
             foreach (string p in Enum.GetNames(typeof(ValneNia.PreamblePattern)))
             {
-                if (!p.Equals(ValneNia.PreamblePattern.Unknown.ToString()))
+                if (!p.Equals(ValneNia.PreamblePattern.Unspecified.ToString()))
                 {
                     m_comboBoxPreamblePattern.Items.Add(p);
                 }
@@ -777,9 +777,9 @@ namespace ZentaZoConfig
             m_comboBoxRxTimingSrc.Items.Clear();
 
             // Async always offers BRG and the system clock. Other framings outside advanced mode
-            // need a clock encoding selection, since its text is parsed below. Normal lets the
+            // need a clock encoding selection, since its text is parsed below. None lets the
             // user choose the source; any other encoding forces DPLL.
-            if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Asynchronous)
+            if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Async)
             {
                 m_comboBoxRxTimingSrc.Items.Add(ValneNia.TimingSource.Brg);
                 m_comboBoxRxTimingSrc.Items.Add(ValneNia.TimingSource.SystemClock);
@@ -788,7 +788,7 @@ namespace ZentaZoConfig
             {
                 if (!m_advancedMode)
                 {
-                    if ((ValneNia.ClockEncodingMethod)Enum.Parse(typeof(ValneNia.ClockEncodingMethod), m_comboBoxClockEncoding.SelectedItem.ToString()) == ValneNia.ClockEncodingMethod.Normal)
+                    if ((ValneNia.ClockEncodingMethod)Enum.Parse(typeof(ValneNia.ClockEncodingMethod), m_comboBoxClockEncoding.SelectedItem.ToString()) == ValneNia.ClockEncodingMethod.None)
                     {
                         m_comboBoxRxTimingSrc.Items.Add(ValneNia.TimingSource.SystemClock);
                         m_comboBoxRxTimingSrc.Items.Add(ValneNia.TimingSource.Brg);
@@ -824,7 +824,7 @@ namespace ZentaZoConfig
             // timing source must already be selected. Both are read and cast here.
             m_comboBoxTxTimingSrc.Items.Clear();
 
-            if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Asynchronous)
+            if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Async)
             {
                 m_comboBoxTxTimingSrc.Items.Add(ValneNia.TimingSource.Brg);
                 m_comboBoxTxTimingSrc.Items.Add(ValneNia.TimingSource.Tset);
@@ -833,7 +833,7 @@ namespace ZentaZoConfig
             {
                 if (!m_advancedMode)
                 {
-                    if ((ValneNia.ClockEncodingMethod)Enum.Parse(typeof(ValneNia.ClockEncodingMethod), m_comboBoxClockEncoding.SelectedItem.ToString()) == ValneNia.ClockEncodingMethod.Normal)
+                    if ((ValneNia.ClockEncodingMethod)Enum.Parse(typeof(ValneNia.ClockEncodingMethod), m_comboBoxClockEncoding.SelectedItem.ToString()) == ValneNia.ClockEncodingMethod.None)
                     {
                         if ((ValneNia.TimingSource)m_comboBoxRxTimingSrc.SelectedItem == ValneNia.TimingSource.SystemClock ||
                             (ValneNia.TimingSource)m_comboBoxRxTimingSrc.SelectedItem == ValneNia.TimingSource.Brg)
@@ -928,7 +928,7 @@ namespace ZentaZoConfig
                 if (m_formDeviceSelection.PortNumber >= 0)
                 {
                     // Open the selected ZentaZo device.
-                    m_device = new ValneNia(m_formDeviceSelection.DeviceInfo, ValneNia.FileAccess.GenericReadWrite, ZentaZo.FileApi.CreationDisposition.OpenExisting);
+                    m_device = new ValneNia(m_formDeviceSelection.DeviceInfo, ValneNia.FileAccess.ReadWriteAccess, ZentaZo.FileApi.CreationDisposition.OpenExisting);
                 }
                 else
                 {
@@ -1048,7 +1048,7 @@ namespace ZentaZoConfig
                 {
                     // Outside advanced mode, Auto RTS is available only with the two RS-485
                     // interfaces.
-                    if (elecIntf == ValneNia.Electrical.Rs485Full || elecIntf == ValneNia.Electrical.Rs485Half)
+                    if (elecIntf == ValneNia.Electrical.RS485 || elecIntf == ValneNia.Electrical.RS485T)
                     {
                         m_checkBoxAutoRts.Enabled = true;
                     }
@@ -1058,7 +1058,7 @@ namespace ZentaZoConfig
                     }
 
                     // Warn the user before selecting a loopback interface.
-                    if (elecIntf == ValneNia.Electrical.LoopbackRs422 || elecIntf == ValneNia.Electrical.LoopbackRs485 )
+                    if (elecIntf == ValneNia.Electrical.LoopDiff || elecIntf == ValneNia.Electrical.Loop )
                     {
                         if (MessageBox.Show(global::ZentaZoConfig.Properties.Resources.LoopWarning, global::ZentaZoConfig.Properties.Resources.Warning, 
                             MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
@@ -1085,7 +1085,7 @@ namespace ZentaZoConfig
             {
                 if (!m_advancedMode)
                 {
-                    if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Asynchronous)
+                    if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Async)
                     {
                         PopulateTxTimingSrcComboBox();
                         HandleAsyncTimingSrc();
@@ -1123,7 +1123,7 @@ namespace ZentaZoConfig
                 {
                     PopulateCharSizeComboBox();
                     // Picking the last item gives 8 bits without parity and 7 with parity for
-                    // CharSync outside advanced mode. Other framings have the full 5–8 list, so 8
+                    // CharacterSync outside advanced mode. Other framings have the full 5–8 list, so 8
                     // is chosen.
                     m_comboBoxCharSize.SelectedIndex = m_comboBoxCharSize.Items.Count - 1;
                 }
@@ -1149,19 +1149,19 @@ namespace ZentaZoConfig
                     case ValneNia.Framing.Sdlc:
                         UnconfigureForSdlc();
                         break;
-                    case ValneNia.Framing.Asynchronous:
+                    case ValneNia.Framing.Async:
                         UnconfigureForAsync();
                         break;
-                    case ValneNia.Framing.CharSync:
-                    case ValneNia.Framing.ExtCharSync:
-                    case ValneNia.Framing.Monosync:                    
-                    case ValneNia.Framing.Bisync:
+                    case ValneNia.Framing.CharacterSync:
+                    case ValneNia.Framing.CharacterSyncNAH:
+                    case ValneNia.Framing.CharacterSyncISO1745:                    
+                    case ValneNia.Framing.CharacterSyncISO2111:
                         UnconfigureForCharacterSync();
                         break;
-                    case ValneNia.Framing.Unmarked:
+                    case ValneNia.Framing.Raw:
                         UnconfigureForRaw();
                         break;
-                    case ValneNia.Framing.BOPSync:
+                    case ValneNia.Framing.ExternalSync:
                         UnconfigureForExternalSync();
                         break;
                 }
@@ -1175,9 +1175,9 @@ namespace ZentaZoConfig
                 }
                 else
                 {
-                    // Monosync and Bisync are remembered as CharSync. The next change then runs
+                    // Monosync and Bisync are remembered as CharacterSync. The next change then runs
                     // UnconfigureForCharacterSync, which also clears m_monoSync and m_biSync.
-                    m_prevFraming = ValneNia.Framing.CharSync;
+                    m_prevFraming = ValneNia.Framing.CharacterSync;
                 }
 
                 // Config
@@ -1190,32 +1190,32 @@ namespace ZentaZoConfig
 
                     switch ((ValneNia.Framing)m_comboBoxFraming.SelectedItem)
                     {
-                        case ValneNia.Framing.Asynchronous:
+                        case ValneNia.Framing.Async:
                             ConfigureForAsync();
                             break;
-                        case ValneNia.Framing.CharSync:                        
-                        case ValneNia.Framing.ExtCharSync:
-                        case ValneNia.Framing.Monosync:                       
-                        case ValneNia.Framing.Bisync:
+                        case ValneNia.Framing.CharacterSync:                        
+                        case ValneNia.Framing.CharacterSyncNAH:
+                        case ValneNia.Framing.CharacterSyncISO1745:                       
+                        case ValneNia.Framing.CharacterSyncISO2111:
                             ConfigureForCharacterSync((ZentaZo.ValneNia.Framing)m_comboBoxFraming.SelectedItem);
                             break;
-                        case ValneNia.Framing.Unmarked:
+                        case ValneNia.Framing.Raw:
                             ConfigureForRaw();
                             break;
                         case ValneNia.Framing.Sdlc:
                             ConfigureForSdlc();
                             break;
-                        case ValneNia.Framing.BOPSync:
+                        case ValneNia.Framing.ExternalSync:
                             ConfigureForExternalSync();
                             break;
                     }
                 }
                 else
                 {
-                    // The device only sees CharSync for Monosync and Bisync. m_monoSync or
+                    // The device only sees CharacterSync for Monosync and Bisync. m_monoSync or
                     // m_biSync records the real choice. That flag fixes the sync size in
                     // ConfigureForCharacterSync and adds the Type attribute on export.
-                    m_commCfg.Framing = ValneNia.Framing.CharSync;
+                    m_commCfg.Framing = ValneNia.Framing.CharacterSync;
 
                     // Config
                     if (m_comboBoxFraming.SelectedItem.ToString() == "Monosync")
@@ -1226,7 +1226,7 @@ namespace ZentaZoConfig
                     {
                         m_biSync = true;
                     }
-                    ConfigureForCharacterSync(ValneNia.Framing.CharSync);
+                    ConfigureForCharacterSync(ValneNia.Framing.CharacterSync);
                 }
             }
 
@@ -1238,7 +1238,7 @@ namespace ZentaZoConfig
             {
                 if (!m_advancedMode)
                 {
-                    if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Asynchronous)
+                    if (m_comboBoxFraming.SelectedItem != null && m_commCfg.Framing == ValneNia.Framing.Async)
                     {
                         HandleAsyncTimingSrc();
                         return;
@@ -1248,12 +1248,12 @@ namespace ZentaZoConfig
                         // Reset the unneeded options.
                         UnconfigureForTimingSrc();
 
-                        // With Normal encoding the outcomes are as follows. Rx system with Tx TSET
+                        // With None encoding the outcomes are as follows. Rx system with Tx TSET
                         // gives TSET input and no bit rate. Rx system with any other Tx gives TSET
                         // output and the internal BRG. Rx BRG gives TSET output and the internal
                         // BRG. Rx RSET or DPLL with Tx system gives TSET input and no bit rate. Rx
                         // RSET or DPLL with any other Tx gives TSET input and the internal BRG.
-                        if ((ValneNia.ClockEncodingMethod)Enum.Parse(typeof(ValneNia.ClockEncodingMethod), m_comboBoxClockEncoding.SelectedItem.ToString()) == ValneNia.ClockEncodingMethod.Normal)
+                        if ((ValneNia.ClockEncodingMethod)Enum.Parse(typeof(ValneNia.ClockEncodingMethod), m_comboBoxClockEncoding.SelectedItem.ToString()) == ValneNia.ClockEncodingMethod.None)
                         {
                             // RXCLKSRC = SYSTEM
                             if ((ValneNia.TimingSource)m_comboBoxRxTimingSrc.SelectedItem == ValneNia.TimingSource.SystemClock)
@@ -1322,7 +1322,7 @@ namespace ZentaZoConfig
                             m_comboBoxDpllSrc.SelectedItem = global::ZentaZoConfig.Properties.Resources.InternalBrg;
                             m_comboBoxDpllSrc.Enabled = true;
 
-                            // With a non-Normal encoding, only a BRG transmit clock drives TSET
+                            // With a non-None encoding, only a BRG transmit clock drives TSET
                             // out and needs a bit rate.
                             if ((ValneNia.TimingSource)m_comboBoxTxTimingSrc.SelectedItem == ValneNia.TimingSource.Brg)
                             {
@@ -1404,7 +1404,7 @@ namespace ZentaZoConfig
                 // Do not allow entrance into the address character if the 
                 // mode is no addressing mode.
                 if (m_comboBoxSdlcAddrMode.SelectedItem == null ||
-                    ((ValneNia.AddressMode)m_comboBoxSdlcAddrMode.SelectedItem) == ValneNia.AddressMode.None)
+                    ((ValneNia.AddressMode)m_comboBoxSdlcAddrMode.SelectedItem) == ValneNia.AddressMode.FromAny)
                 {
                     // No addressing, or no mode at all, disables the address character. Otherwise
                     // the list is rebuilt and FF is preselected, which fires the character handler
@@ -1626,12 +1626,12 @@ namespace ZentaZoConfig
 
             if (!m_advancedMode)
             {
-                // For SDLC outside advanced mode, Bit16 disables and clears the preset box. The
+                // For SDLC outside advanced mode, Crc16 disables and clears the preset box. The
                 // preset value in m_commCfg is kept, because the preset handler ignores an empty
                 // selection.
                 if (m_commCfg.Framing == ValneNia.Framing.Sdlc)
                 {
-                    if ((ValneNia.Crc)m_comboBoxCrcPoly.SelectedItem == ValneNia.Crc.Bit16)
+                    if ((ValneNia.Crc)m_comboBoxCrcPoly.SelectedItem == ValneNia.Crc.Crc16)
                     {
                         m_comboBoxCrcPreset.ResetText();
                         m_comboBoxCrcPreset.SelectedItem = null;
@@ -1667,8 +1667,8 @@ namespace ZentaZoConfig
                 if (!m_advancedMode)
                 {
                     // A preamble length of 0 clears and disables the pattern. A nonzero length on
-                    // the three listed subtypes shows the stored pattern, or Idle while it is
-                    // Unknown.
+                    // the three listed subtypes shows the stored pattern, or Flags while it is
+                    // Unspecified.
                     if (m_commCfg.PreambleLength == 0)
                     {
                         m_comboBoxPreamblePattern.ResetText();
@@ -1679,9 +1679,9 @@ namespace ZentaZoConfig
                     {
                         if ((int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104 || (int)m_device.DeviceType == 0x3514)
                         {
-                            if (m_commCfg.PreamblePattern == ValneNia.PreamblePattern.Unknown)
+                            if (m_commCfg.PreamblePattern == ValneNia.PreamblePattern.Unspecified)
                             {
-                                m_comboBoxPreamblePattern.SelectedItem = ValneNia.PreamblePattern.Idle.ToString();
+                                m_comboBoxPreamblePattern.SelectedItem = ValneNia.PreamblePattern.Flags.ToString();
                             }
                             else
                             {
@@ -1712,22 +1712,22 @@ namespace ZentaZoConfig
 
                 switch (m_commCfg.Framing)
                 {
-                    case ValneNia.Framing.Asynchronous:
+                    case ValneNia.Framing.Async:
                         ConfigureForAsync();
                         break;
-                    case ValneNia.Framing.CharSync:
-                    case ValneNia.Framing.ExtCharSync:
-                    case ValneNia.Framing.Monosync:
-                    case ValneNia.Framing.Bisync:
+                    case ValneNia.Framing.CharacterSync:
+                    case ValneNia.Framing.CharacterSyncNAH:
+                    case ValneNia.Framing.CharacterSyncISO1745:
+                    case ValneNia.Framing.CharacterSyncISO2111:
                         ConfigureForCharacterSync(m_commCfg.Framing);
                         break;
-                    case ValneNia.Framing.Unmarked:
+                    case ValneNia.Framing.Raw:
                         ConfigureForRaw();
                         break;
                     case ValneNia.Framing.Sdlc:
                         ConfigureForSdlc();
                         break;
-                    case ValneNia.Framing.BOPSync:
+                    case ValneNia.Framing.ExternalSync:
                         ConfigureForExternalSync();
                         break;
                 }
@@ -1753,7 +1753,7 @@ namespace ZentaZoConfig
                 if (m_formDeviceSelection.PortNumber >= 0)
                 {
                     // Open the selected ZentaZo device.
-                    m_device = new ValneNia(m_formDeviceSelection.DeviceInfo, ValneNia.FileAccess.GenericReadWrite, ZentaZo.FileApi.CreationDisposition.OpenExisting);
+                    m_device = new ValneNia(m_formDeviceSelection.DeviceInfo, ValneNia.FileAccess.ReadWriteAccess, ZentaZo.FileApi.CreationDisposition.OpenExisting);
                 }
                 else
                 {
@@ -1897,22 +1897,22 @@ namespace ZentaZoConfig
 
                 switch (m_commCfg.Framing)
                 {
-                    case ValneNia.Framing.Asynchronous:
+                    case ValneNia.Framing.Async:
                         ConfigureForAsync();
                         break;
-                    case ValneNia.Framing.CharSync:
-                    case ValneNia.Framing.ExtCharSync:
-                    case ValneNia.Framing.Monosync:
-                    case ValneNia.Framing.Bisync:
+                    case ValneNia.Framing.CharacterSync:
+                    case ValneNia.Framing.CharacterSyncNAH:
+                    case ValneNia.Framing.CharacterSyncISO1745:
+                    case ValneNia.Framing.CharacterSyncISO2111:
                         ConfigureForCharacterSync(m_commCfg.Framing);
                         break;
-                    case ValneNia.Framing.Unmarked:
+                    case ValneNia.Framing.Raw:
                         ConfigureForRaw();
                         break;
                     case ValneNia.Framing.Sdlc:
                         ConfigureForSdlc();
                         break;
-                    case ValneNia.Framing.BOPSync:
+                    case ValneNia.Framing.ExternalSync:
                         ConfigureForExternalSync();
                         break;
                 }
@@ -2068,7 +2068,7 @@ namespace ZentaZoConfig
             if (m_device.IsVirtualDevice || m_defaultFlag)
             {
                 if( m_defaultFlag ) m_defaultFlag = false;
-                else m_commCfg = m_device.GetDefaultsForFramingType(ValneNia.Framing.Asynchronous);
+                else m_commCfg = m_device.GetDefaultsForFramingType(ValneNia.Framing.Async);
 
                 // ELEC INTF 
                 m_comboBoxElecIntf.SelectedItem = null;
@@ -2124,7 +2124,7 @@ namespace ZentaZoConfig
             m_comboBoxCrcPoly.Enabled = false;
             // The CRC combo box is disabled for async and may hold no matching item, so the
             // polynomial is written straight to m_commCfg instead of through its handler.
-            m_commCfg.CrcPolynomial = ValneNia.Crc.Bit16;
+            m_commCfg.CrcPolynomial = ValneNia.Crc.Crc16;
         }
 
         /// <summary>
@@ -2132,7 +2132,7 @@ namespace ZentaZoConfig
         /// </summary>
         private void ConfigureForCharacterSync(ValneNia.Framing framingType)
         {
-            // Virtual devices load the defaults for the framing type passed in, which is CharSync
+            // Virtual devices load the defaults for the framing type passed in, which is CharacterSync
             // for Monosync and Bisync. Physical devices keep the board's values unless
             // m_defaultFlag is set.
             if (m_device.IsVirtualDevice || m_defaultFlag)
@@ -2235,7 +2235,7 @@ namespace ZentaZoConfig
             {
                 if (m_defaultFlag) m_defaultFlag = false;
                 else
-                    m_commCfg = m_device.GetDefaultsForFramingType(ValneNia.Framing.Unmarked);
+                    m_commCfg = m_device.GetDefaultsForFramingType(ValneNia.Framing.Raw);
 
                 // ELEC INTF
                 m_comboBoxElecIntf.SelectedItem = null;
@@ -2265,7 +2265,7 @@ namespace ZentaZoConfig
                 m_comboBoxSyncChar.Enabled = false;
             }
             PopulateSyncCharSizeComboBox();
-            // 0 is an int entry that exists only in the Unmarked/BOPSync list and the advanced
+            // 0 is an int entry that exists only in the Raw/ExternalSync list and the advanced
             // list.
             m_comboBoxSyncChar.SelectedItem = 0x0;
 
@@ -2282,7 +2282,7 @@ namespace ZentaZoConfig
             {
                 if (m_defaultFlag) m_defaultFlag = false;
                 else
-                    m_commCfg = m_device.GetDefaultsForFramingType(ValneNia.Framing.BOPSync);
+                    m_commCfg = m_device.GetDefaultsForFramingType(ValneNia.Framing.ExternalSync);
 
                 // ELEC INTF
                 m_comboBoxElecIntf.SelectedItem = null;
@@ -2956,7 +2956,7 @@ namespace ZentaZoConfig
                         // Framing is tested before clock encoding, so async always uses a
                         // multiplier of 16 whatever encoding is stored. The fallback multiplier
                         // covers every encoding other than Divide1x and Divide8x.
-                        if (m_commCfg.Framing == ValneNia.Framing.Asynchronous)
+                        if (m_commCfg.Framing == ValneNia.Framing.Async)
                         {
                             multiplier = 16.0;
                         }
@@ -2984,7 +2984,7 @@ namespace ZentaZoConfig
                     }
                     else
                     {
-                        if (m_commCfg.Framing == ValneNia.Framing.Asynchronous)
+                        if (m_commCfg.Framing == ValneNia.Framing.Async)
                         {
                             multiplier = 16.0;
                         }
@@ -3135,7 +3135,7 @@ namespace ZentaZoConfig
 
             child = configFile.CreateElement("Electrical");
             // Enum settings are stored as an empty child element named after the value, for
-            // example <Electrical><Rs232/></Electrical>. Import reads the element name back with
+            // example <Electrical><RS232/></Electrical>. Import reads the element name back with
             // Enum.Parse, so renaming an enum member breaks existing files.
             XmlElement child2 = configFile.CreateElement(m_commCfg.Electrical.ToString());
             child.AppendChild(child2);
@@ -3143,8 +3143,8 @@ namespace ZentaZoConfig
 
             child = configFile.CreateElement("Framing");
             child2 = configFile.CreateElement(m_commCfg.Framing.ToString());
-            // Framing holds CharSync for Monosync and Bisync, so a Type attribute carries the
-            // choice: <Framing><CharSync Type="Monosync"/></Framing>. Import selects the matching
+            // Framing holds CharacterSync for Monosync and Bisync, so a Type attribute carries the
+            // choice: <Framing><CharacterSync Type="Monosync"/></Framing>. Import selects the matching
             // string entry from that attribute.
             if (m_monoSync)
             {

@@ -67,8 +67,8 @@ namespace ZentaZoConfig
          // Add all the available device subtype worth populating...
          foreach(ValneNia.DeviceSubtype type in Enum.GetValues(typeof(ValneNia.DeviceSubtype)))
          {
-            // Subtype_None is left out so a virtual device always gets a real board type.
-            if(type == ValneNia.DeviceSubtype.Subtype_None)
+            // Unspecified is left out so a virtual device always gets a real board type.
+            if(type == ValneNia.DeviceSubtype.Unspecified)
             {
                continue;  // Ignore this one...
             }
@@ -76,13 +76,13 @@ namespace ZentaZoConfig
             string controller;
             switch(type)
             {
-               case ValneNia.DeviceSubtype.Subtype_5104:
-               case ValneNia.DeviceSubtype.Subtype_E104:
-               case ValneNia.DeviceSubtype.Subtype_3514:
+               case ValneNia.DeviceSubtype.Subtype5104:
+               case ValneNia.DeviceSubtype.Subtype5104e:
+               case ValneNia.DeviceSubtype.Subtype3514:
                   controller = "Z16C32";
                   break;
 
-               case ValneNia.DeviceSubtype.Subtype_3612:
+               case ValneNia.DeviceSubtype.Subtype3612:
                   controller = "Z85233";
                   break;
 
@@ -91,15 +91,15 @@ namespace ZentaZoConfig
                   break;
             }
             
-            // Remove the subtype_ text to use the remaining
+            // Remove the Subtype text to use the remaining
             // text as the device name...
             string device = string.Format(
                "{0} ({1})",
                type.ToString().Substring(7, type.ToString().Length - 7),
                controller);
 
-            // Each item reads like "_5104 (Z16C32)". Substring(7) drops only "Subtype" and keeps
-            // the underscore, which the type handler needs to rebuild "Subtype_5104". The name
+            // Each item reads like "5104 (Z16C32)". Substring(7) drops "Subtype", and the type
+            // handler rebuilds "Subtype5104" from what is left. The name
             // part must contain no space.
             m_comboBoxDeviceType.Items.Add(device);
          }
@@ -155,7 +155,7 @@ namespace ZentaZoConfig
          // as null so the code can handle things appropriately.
          if(m_comboBoxDeviceType.SelectedItem != null)
          {
-            // The first token is the subtype part, such as "_5104". The controller in parentheses
+            // The first token is the subtype part, such as "5104". The controller in parentheses
             // is discarded.
             string[] split = 
                m_comboBoxDeviceType.SelectedItem.ToString().Split(' ');

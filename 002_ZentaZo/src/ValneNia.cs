@@ -613,6 +613,21 @@ namespace ZentaZo
             /// Differential Bi Phase Level, Differential Manchester
             /// </summary>
             DifferentialBiPhaseLevel = DifferentialManchester,
+
+            /// <summary>
+            /// Nrzi with zero stuffing
+            /// </summary>
+            Nrzisz = 8,
+
+            /// <summary>
+            /// Divide by 1 clock
+            /// </summary>
+            Divide1x = 9,
+
+            /// <summary>
+            /// Divide by 8 clock
+            /// </summary>
+            Divide8x = 10,
             #endregion
         }
 
@@ -812,7 +827,11 @@ namespace ZentaZo
             /// <summary>
             /// DPLL
             /// </summary>
-            Dpll = 4
+            Dpll = 4,
+            /// <summary>
+            /// System clock
+            /// </summary>
+            SystemClock = 5
         }
 
         /// <summary>
@@ -2229,7 +2248,7 @@ namespace ZentaZo
         /// <param name="access">Access Permissions for the Communications Port</param>
         /// <param name="creationDisposition">Creation Disposition to use with the CreateFile method.</param>
         public ValneNia(DeviceInformation info, FileAccess access, FileApi.CreationDisposition creationDisposition)
-            :this(Convert.ToInt32(info.PortName.Substring(6,info.PortName.Length-6)), FileAccess.ReadWriteAccess, FileApi.CreationDisposition.OpenExisting)
+            :this(Convert.ToInt32(info.PortName.Substring(DeviceClass.Length)), FileAccess.ReadWriteAccess, FileApi.CreationDisposition.OpenExisting)
         {
             // Runs after the chained constructor has opened the port, replacing the empty device
             // information with the caller's description.

@@ -210,7 +210,7 @@ namespace ZentaZoConfig.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to One.
+        ///   Looks up a localized string similar to 1.
         /// </summary>
         internal static string One {
             get {
@@ -219,7 +219,7 @@ namespace ZentaZoConfig.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to One Point Five.
+        ///   Looks up a localized string similar to 1.5.
         /// </summary>
         internal static string OnePointFive {
             get {
