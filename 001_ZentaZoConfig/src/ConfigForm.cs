@@ -961,7 +961,9 @@ namespace ZentaZoConfig
         /// </summary>
         private void ConfigForm_Shown(object sender, EventArgs e)
         {
-            SetDefaultSettings();
+            // Mono still raises Shown after Load has called Application.Exit without a device.
+            if (m_device != null)
+                SetDefaultSettings();
         }
 
         private void ConfigForm_FormClosed(object sender, FormClosedEventArgs e)
@@ -983,7 +985,7 @@ namespace ZentaZoConfig
                 // m_syncCharTextBoxModified blocks further prompts until the box is validated, and
                 // the Validated handler clears it. The comparison needs the Monosync resource to
                 // equal the "Monosync" entry added when the framing list is built.
-                if (!m_syncCharTextBoxModified && (m_comboBoxFraming.SelectedItem).ToString() == global::ZentaZoConfig.Properties.Resources.Monosync &&
+                if (!m_syncCharTextBoxModified && Convert.ToString(m_comboBoxFraming.SelectedItem) == global::ZentaZoConfig.Properties.Resources.Monosync &&
                     uint.Parse(m_textBoxSyncChar.Text, System.Globalization.NumberStyles.HexNumber) > 0xFF)
                 {
                     if (MessageBox.Show(global::ZentaZoConfig.Properties.Resources.SyncCharWarning, global::ZentaZoConfig.Properties.Resources.Warning, 
@@ -1932,10 +1934,13 @@ namespace ZentaZoConfig
             m_comboBoxFraming.Enabled = true;
 
             // CLOCK ENCODING
+            bool index = m_comboBoxClockEncoding.SelectedItem != null;
+            PopulateClockEncodingComboBox(); // To bypass types
             m_comboBoxClockEncoding.Enabled = true;
+            m_comboBoxClockEncoding.SelectedItem = index ? m_commCfg.ClockEncoding.ToString() : null;
 
             // SDLC
-            bool index = m_comboBoxSdlcAddrMode.SelectedItem != null;
+            index = m_comboBoxSdlcAddrMode.SelectedItem != null;
             // Rebuilding clears Items and with them the selection. Whether a value was selected is
             // noted first and restored from m_commCfg afterwards. The advanced lists hold every
             // enum value, which lifts the per-subtype limits.
@@ -3526,12 +3531,12 @@ namespace ZentaZoConfig
             m_commCfg.ConfigVersion = Convert.ToUInt32(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//PreTxDelayTime");
             if (m_comboBoxPreTxDelay.Items.Count > 0)
-                m_comboBoxPreTxDelay.SelectedItem = Convert.ToInt32(node.FirstChild.Value);
+                m_comboBoxPreTxDelay.SelectedItem = Convert.ToInt32(node.FirstChild.Value).ToString();
             else
                 m_commCfg.PreTxDelayTime = Convert.ToInt32(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//PostTxDelayTime");
             if (m_comboBoxPostTxDelay.Items.Count > 0)
-                m_comboBoxPostTxDelay.SelectedItem = Convert.ToInt32(node.FirstChild.Value);
+                m_comboBoxPostTxDelay.SelectedItem = Convert.ToInt32(node.FirstChild.Value).ToString();
             else
                 m_commCfg.PostTxDelayTime = Convert.ToInt32(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//Parity");
@@ -3541,7 +3546,7 @@ namespace ZentaZoConfig
                 m_commCfg.Parity = Convert.ToByte(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//CharacterSize");
             if (m_comboBoxCharSize.Items.Count > 0)
-                m_comboBoxCharSize.SelectedItem = Convert.ToInt32(node.FirstChild.Value);
+                m_comboBoxCharSize.SelectedItem = Convert.ToInt32(node.FirstChild.Value).ToString();
             else
                 m_commCfg.CharacterSize = Convert.ToByte(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//StopBits");
@@ -3698,7 +3703,7 @@ namespace ZentaZoConfig
                 m_commCfg.SdlcAddressMode = (ValneNia.AddressMode)Enum.Parse(typeof(ValneNia.AddressMode), node.FirstChild.Name);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//SdlcAddress");
             if (m_comboBoxSdlcAddrChar.Items.Count > 0)
-                m_comboBoxSdlcAddrChar.SelectedItem = int.Parse(node.FirstChild.Value,System.Globalization.NumberStyles.HexNumber);
+                m_comboBoxSdlcAddrChar.SelectedItem = int.Parse(node.FirstChild.Value,System.Globalization.NumberStyles.HexNumber).ToString("X2");
             else
                 m_commCfg.SdlcAddress = Convert.ToByte(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//DpllBaseFromRset");

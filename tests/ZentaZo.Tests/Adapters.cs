@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,6 +25,23 @@ namespace ZentaZo.Tests
 
         public static void Ensure()
         {
+        }
+
+        /// <summary>
+        /// The configuration saved as port N's default, which the stand-in loads at the next start.
+        /// </summary>
+        public static ValneNia.ComConfigV4 Saved(int port)
+        {
+            byte[] saved = File.ReadAllBytes(Path.Combine(StateDir, "ZentaZo" + port + ".cfg"));
+            GCHandle pin = GCHandle.Alloc(saved, GCHandleType.Pinned);
+            try
+            {
+                return (ValneNia.ComConfigV4)Marshal.PtrToStructure(pin.AddrOfPinnedObject(), typeof(ValneNia.ComConfigV4));
+            }
+            finally
+            {
+                pin.Free();
+            }
         }
     }
 }

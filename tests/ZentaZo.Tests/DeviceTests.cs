@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Runtime.InteropServices;
 using Xunit;
 
 namespace ZentaZo.Tests
@@ -92,12 +90,8 @@ namespace ZentaZo.Tests
             Assert.Equal(20000000u, current.Oscillator);
             Assert.Equal(0xFF, current.SdlcAddress);
 
-            // What a board loads at power-up: the stand-in keeps it in ZentaZo0.cfg.
-            byte[] saved = File.ReadAllBytes(Path.Combine(Adapters.StateDir, "ZentaZo0.cfg"));
-            GCHandle pin = GCHandle.Alloc(saved, GCHandleType.Pinned);
-            var stored = (ValneNia.ComConfigV4)Marshal.PtrToStructure(pin.AddrOfPinnedObject(), typeof(ValneNia.ComConfigV4));
-            pin.Free();
-            Assert.Equal(current.ToString("C#"), stored.ToString("C#"));
+            // What a board loads at power-up.
+            Assert.Equal(current.ToString("C#"), Adapters.Saved(0).ToString("C#"));
         }
     }
 }
