@@ -1139,7 +1139,7 @@ namespace ZentaZoConfig
         /// <summary>
         /// Outside advanced mode a framing change first undoes the controls of the previous
         /// framing, held in m_prevFraming, and then configures for the new one. In advanced mode
-        /// nothing here runs, and every control stays enabled.
+        /// only the choice is stored in m_commCfg, and every control stays enabled.
         /// </summary>
         private void framingComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -1230,6 +1230,13 @@ namespace ZentaZoConfig
                     }
                     ConfigureForCharacterSync(ValneNia.Framing.CharacterSync);
                 }
+            }
+            else if (m_comboBoxFraming.SelectedItem != null)
+            {
+                // Monosync and Bisync are CharacterSync to the device, and their flags record the choice.
+                m_monoSync = m_comboBoxFraming.SelectedItem.ToString() == "Monosync";
+                m_biSync = m_comboBoxFraming.SelectedItem.ToString() == "Bisync";
+                m_commCfg.Framing = (m_monoSync || m_biSync) ? ValneNia.Framing.CharacterSync : (ValneNia.Framing)m_comboBoxFraming.SelectedItem;
             }
 
         }
@@ -2787,16 +2794,16 @@ namespace ZentaZoConfig
             m_comboBoxClockEncoding.SelectedItem = clockEncodingIndex ? m_commCfg.ClockEncoding.ToString() : null;
 
             // PRETX
-            m_comboBoxPreTxDelay.SelectedItem = preTxIndex ? m_commCfg.PreTxDelayTime : (object)null;
+            m_comboBoxPreTxDelay.SelectedItem = preTxIndex ? m_commCfg.PreTxDelayTime.ToString() : (object)null;
 
             // POSTTX
-            m_comboBoxPostTxDelay.SelectedItem = postTxIndex ? m_commCfg.PostTxDelayTime : (object)null;
+            m_comboBoxPostTxDelay.SelectedItem = postTxIndex ? m_commCfg.PostTxDelayTime.ToString() : (object)null;
 
             // PARITY
             m_comboBoxParity.SelectedIndex = parityIndex ? m_commCfg.Parity : -1;
 
             // CHAR SIZE
-            m_comboBoxCharSize.SelectedItem = charSizeIndex ? m_commCfg.CharacterSize : (object)null;
+            m_comboBoxCharSize.SelectedItem = charSizeIndex ? m_commCfg.CharacterSize.ToString() : (object)null;
 
             // STOP BITS
             m_comboBoxStopBits.SelectedIndex = stopBitsIndex ? m_commCfg.StopBits : -1;
@@ -2873,7 +2880,7 @@ namespace ZentaZoConfig
             m_comboBoxSdlcAddrMode.SelectedItem = addrModeIndex ? m_commCfg.SdlcAddressMode : (object)null;
 
             // SDLC ADDR CHAR
-            m_comboBoxSdlcAddrChar.SelectedItem = addrCharIndex ? m_commCfg.SdlcAddress.ToString("X") : (object)null;
+            m_comboBoxSdlcAddrChar.SelectedItem = addrCharIndex ? m_commCfg.SdlcAddress.ToString("X2") : (object)null;
 
             // DPLL SRCE
             if (dpllSrcIndex)
@@ -2889,7 +2896,7 @@ namespace ZentaZoConfig
             }
 
             // SYNC CHAR
-            m_comboBoxSyncChar.SelectedItem = syncChrIndex ? m_commCfg.SyncCharacterSize.ToString() : (object)null;
+            m_comboBoxSyncChar.SelectedItem = syncChrIndex ? (int)m_commCfg.SyncCharacterSize : (object)null;
 
             // SDLC SHARE ZERO
             if (shareFlagsIndex)

@@ -179,6 +179,28 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
+        public void Job04_AdvancedModeKeepsItsFramingAndGivesTheBoxesBack()
+        {
+            Ui.Run(ui =>
+            {
+                ui.Open(Virtual5104);
+                ui.Pick("m_comboBoxFraming", "Sdlc");
+                ui.Click("m_toolStripMenuItemEnableAdvancedMode");
+                ui.Click("m_toolStripMenuItemEnableAdvancedMode");
+
+                Assert.Equal("8", ui.Combo("m_comboBoxCharSize").SelectedItem);
+                Assert.Equal("0", ui.Combo("m_comboBoxPreTxDelay").SelectedItem);
+                Assert.Equal("0", ui.Combo("m_comboBoxPostTxDelay").SelectedItem);
+
+                ui.Click("m_toolStripMenuItemEnableAdvancedMode");
+                ui.Pick("m_comboBoxFraming", "Async");
+                ui.Click("m_buttonSetConfig");
+
+                Assert.Equal(ValneNia.Framing.Async, ui.Combo("m_comboBoxFraming").SelectedItem);
+            });
+        }
+
+        [Fact]
         public void Job05_SaveConfigurationMakesTheFormsConfigurationTheBoardsDefault()
         {
             Ui.Run(ui =>
