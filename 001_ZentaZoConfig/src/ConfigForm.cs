@@ -328,7 +328,8 @@ namespace ZentaZoConfig
         /// <summary>
         /// Validates the form and checks to make sure all comboboxes are selected.
         /// </summary>
-        private void ValidateForm()
+        /// <returns>False when an enabled combo box has no selection.</returns>
+        private bool ValidateForm()
         {
             // Only direct children of the form are checked. Every combo box sits directly on the
             // form; one moved into a container such as the Options group box would be skipped.
@@ -348,10 +349,11 @@ namespace ZentaZoConfig
                     {
                         MessageBox.Show(global::ZentaZoConfig.Properties.Resources.ValidationError);
                         cb.Focus();
-                        return;
+                        return false;
                     }
                 }
             }
+            return true;
         }
 
         private void PopulateCharSizeComboBox()
@@ -885,7 +887,8 @@ namespace ZentaZoConfig
             // so text still being edited reaches m_commCfg before it is written. Afterwards the
             // configuration is read back and shown.
             ValidateChildren();
-            ValidateForm();
+            if (!ValidateForm())
+                return;
             SetConfig();
             GetConfig();
             RefreshSettings();
@@ -973,13 +976,13 @@ namespace ZentaZoConfig
         #region Elements On Change Events
 
         /// <summary>
-        /// Each edit is parsed as hex and written straight into m_commCfg.SyncCharacter. The text
-        /// must be hex digits only, because uint.Parse with HexNumber throws on anything else. An
-        /// empty box leaves the stored character as it was.
+        /// Each edit is parsed as hex and written straight into m_commCfg.SyncCharacter. An empty
+        /// box, or text that is not a hex number, leaves the stored character as it was.
         /// </summary>
         private void m_textBoxSyncChar_TextChanged(object sender, EventArgs e)
         {
-            if (m_textBoxSyncChar.Text != "")
+            uint syncChar;
+            if (uint.TryParse(m_textBoxSyncChar.Text, System.Globalization.NumberStyles.HexNumber, null, out syncChar))
             {
                 // For Monosync, a value above 0xFF prompts once per editing session.
                 // m_syncCharTextBoxModified blocks further prompts until the box is validated, and
@@ -2032,7 +2035,7 @@ namespace ZentaZoConfig
             m_comboBoxIdleMode.SelectedItem = index ? m_commCfg.IdleMode : null;
 
             // INTERNAL LOOPBACK
-            index = m_comboBoxIdleMode.SelectedItem != null;
+            index = m_comboBoxIntLoopback.SelectedItem != null;
             PopulateIntLoopbackComboBox();
             m_comboBoxIntLoopback.Enabled = true;
             if (index)
@@ -2057,7 +2060,7 @@ namespace ZentaZoConfig
             index = m_comboBoxPreamblePattern.SelectedItem != null;
             PopulatePreamblePatternComboBox();
             m_comboBoxPreamblePattern.Enabled = true;
-            m_comboBoxPreamblePattern.SelectedItem = index ? m_commCfg.PreamblePattern : null;
+            m_comboBoxPreamblePattern.SelectedItem = index ? m_commCfg.PreamblePattern.ToString() : null;
 
             // PREAMBLE LENGTH
             index = m_comboBoxPreambleLength.SelectedItem != null;
@@ -2413,7 +2416,7 @@ namespace ZentaZoConfig
                 // Preamble length is offered only on the three listed subtypes. The pattern list
                 // is filled for every subtype but is not enabled here.
                 PopulatePreambleLengthComboBox();
-                m_comboBoxPreambleLength.SelectedIndex = m_commCfg.PreambleLength;
+                m_comboBoxPreambleLength.SelectedItem = m_commCfg.PreambleLength.ToString();
                 m_comboBoxPreambleLength.Enabled = true;
             }
             PopulatePreamblePatternComboBox();
@@ -2936,9 +2939,10 @@ namespace ZentaZoConfig
 
         /// <summary>
         /// Turns the bit rate text into m_commCfg.BitRate and m_dcb.BaudRate together. Empty text
-        /// is ignored. Text that does not convert only shows the error, and both fields keep their
-        /// values. For a virtual device the requested rate is first snapped to one the divider can
-        /// produce. The result is then floored and written back to the box.
+        /// is ignored. Text that does not convert, or a rate that does not fit a uint once snapped,
+        /// only shows the error, and both fields keep their values. For a virtual device the
+        /// requested rate is first snapped to one the divider can produce. The result is then
+        /// floored and written back to the box.
         /// </summary>
         private void ValidateBitRate(string bitRateString)
         {
@@ -3054,7 +3058,15 @@ namespace ZentaZoConfig
                     }
                 }
 
-                m_commCfg.BitRate = Convert.ToUInt32(Math.Floor(bitRateDouble));
+                try
+                {
+                    m_commCfg.BitRate = Convert.ToUInt32(Math.Floor(bitRateDouble));
+                }
+                catch (OverflowException exc)
+                {
+                    MessageBox.Show("Error: " + exc.Message, "Error...", MessageBoxButtons.OK);
+                    return;
+                }
                 m_prevBitRate = m_commCfg.BitRate;
                 m_dcb.BaudRate = m_commCfg.BitRate;
 
@@ -3488,13 +3500,25 @@ namespace ZentaZoConfig
             schemaSet.Add(schemaFile);
             configFile.Schemas = schemaSet;
 
-            configFile.Load(filename);
+            try
+            {
+                configFile.Load(filename);
+            }
+            catch (XmlException exc)
+            {
+                // A file that is not well-formed XML gets the same box as one the schema rejects.
+                MessageBox.Show(exc.Message, global::ZentaZoConfig.Properties.Resources.InvalidXml, MessageBoxButtons.OKCancel, MessageBoxIcon.Error);
+                return;
+            }
 
             // Let the parser know that this XML file should have a schema to follow.
-            configFile.Validate(ConfigXmlValidationEventHandler);
+            // ConfigXmlValidationEventHandler shows each problem, and a file with any is not
+            // applied.
+            bool valid = true;
+            configFile.Validate((sender, args) => { ConfigXmlValidationEventHandler(sender, args); valid = false; });
+            if (!valid)
+                return;
 
-            // Validation problems are only shown by ConfigXmlValidationEventHandler, which does
-            // not throw, so the values below are still read.
             XmlElement rootNode = configFile.DocumentElement;
 
             // Set the values.

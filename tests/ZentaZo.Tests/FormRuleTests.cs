@@ -113,6 +113,10 @@ namespace ZentaZo.Tests
                 Assert.Equal(230400u, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").BitRate);
                 Assert.Equal(230400u, Ui.Field<FileApi.Dcb>(ui.Form, "m_dcb").BaudRate);
                 Assert.Equal(2, ui.Seen.Count(dialog => dialog.StartsWith("Warning|A ZentaZo bit rate")));
+
+                bitRate.Text = "-9600";
+                Assert.StartsWith("Error...|", ui.Seen.Last());
+                Assert.Equal(230400u, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").BitRate);
             });
         }
 
@@ -161,6 +165,8 @@ namespace ZentaZo.Tests
                 Assert.Equal("10", ui.Get<TextBox>("m_textBoxSyncChar").Text);
                 Assert.Equal(0x10u, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").SyncCharacter);
                 Assert.StartsWith("Warning|External sync detection", ui.Seen.Last());
+                ui.Get<TextBox>("m_textBoxSyncChar").Text = "1G";
+                Assert.Equal(0x10u, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").SyncCharacter);
 
                 ui.Pick("m_comboBoxFraming", "Bisync");
                 Assert.Equal("16", ui.Combo("m_comboBoxSyncChar").Text);
@@ -185,10 +191,16 @@ namespace ZentaZo.Tests
                 ui.Pick("m_comboBoxFraming", "Sdlc");
                 ui.Call("SaveSettingsToXMLFile", file);
                 File.WriteAllText(file, File.ReadAllText(file).Replace("<BitRate>9596</BitRate>", "<BitRate>fast</BitRate>"));
+                ui.Pick("m_comboBoxFraming", "Async");
 
                 ui.Call("OpenSettingsFile", file);
 
                 Assert.Contains(ui.Seen, dialog => dialog.StartsWith("The specified xml file doesn't specify values that are within a valid range.|") && dialog.Contains("BitRate"));
+                Assert.Equal("Async", ui.Combo("m_comboBoxFraming").Text);
+
+                File.WriteAllText(file, "not xml");
+                ui.Call("OpenSettingsFile", file);
+                Assert.StartsWith("The specified xml file doesn't specify values that are within a valid range.|Data at the root level", ui.Seen.Last());
             });
         }
     }

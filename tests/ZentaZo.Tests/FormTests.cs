@@ -118,6 +118,19 @@ namespace ZentaZo.Tests
                 Assert.Equal("4800", ui.Get<TextBox>("m_textBoxBitRate").Text);
                 Assert.False(ui.Combo("m_comboBoxClockEncoding").Enabled);
             });
+
+            Ui.Run(ui =>
+            {
+                ValneNia board = new ValneNia();
+                ValneNia.ComConfigV4 cfg = board.GetDefaultsForFramingType(ValneNia.Framing.Sdlc);
+                cfg.PreambleLength = 4;
+                board.CommunicationConfiguration = cfg;
+
+                ui.Open(Adapter0);
+                ui.Pick("m_comboBoxFraming", "Sdlc");
+
+                Assert.Equal("4", ui.Combo("m_comboBoxPreambleLength").SelectedItem);
+            });
         }
 
         [Fact]
@@ -125,10 +138,15 @@ namespace ZentaZo.Tests
         {
             Ui.Run(ui =>
             {
-                new ValneNia().CommunicationConfiguration = new ValneNia.ComConfigV4 { ConfigVersion = 4 };
+                ValneNia.ComConfigV4 cfg = new ValneNia().GetDefaultsForFramingType(ValneNia.Framing.Sdlc);
+                cfg.CrcPolynomial = ValneNia.Crc.Unspecified;
+                new ValneNia().CommunicationConfiguration = cfg;
                 ui.Open(Adapter0);
                 ui.Pick("m_comboBoxFraming", "Sdlc");
                 ui.Pick("m_comboBoxElecIntf", "RS485");
+                ui.Pick("m_comboBoxClockEncoding", "None");
+                ui.Pick("m_comboBoxRxTimingSrc", "Rset");
+                ui.Pick("m_comboBoxTxTimingSrc", "Brg");
                 ui.Pick("m_comboBoxPostTxDelay", "3");
                 ui.Get<TextBox>("m_textBoxBitRate").Text = "64000";
 
@@ -136,6 +154,10 @@ namespace ZentaZo.Tests
 
                 Assert.Contains("|Invalid xml settings", ui.Seen);
                 Assert.Same(ui.Combo("m_comboBoxCrcPoly"), ui.Form.ActiveControl);
+                Assert.Equal(ValneNia.Electrical.RS232, new ValneNia().CommunicationConfiguration.Electrical);
+
+                ui.Pick("m_comboBoxCrcPoly", "Ccitt");
+                ui.Click("m_buttonSetConfig");
                 ValneNia board = new ValneNia();
                 Assert.Equal(ValneNia.Electrical.RS485, board.CommunicationConfiguration.Electrical);
                 Assert.Equal(ValneNia.Framing.Sdlc, board.CommunicationConfiguration.Framing);
@@ -194,8 +216,13 @@ namespace ZentaZo.Tests
 
                 ui.Click("m_toolStripMenuItemEnableAdvancedMode");
                 ui.Pick("m_comboBoxFraming", "Async");
+                foreach (ComboBox box in ui.Form.Controls.OfType<ComboBox>().Where(box => box.Enabled && box.SelectedIndex == -1).ToList())
+                {
+                    box.SelectedIndex = 0;
+                }
                 ui.Click("m_buttonSetConfig");
 
+                Assert.DoesNotContain("|Invalid xml settings", ui.Seen);
                 Assert.Equal(ValneNia.Framing.Async, ui.Combo("m_comboBoxFraming").SelectedItem);
             });
         }
