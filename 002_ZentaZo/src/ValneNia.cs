@@ -2231,6 +2231,10 @@ namespace ZentaZo
             {
                 this.m_defaultOscillatorFrequency = 20000000;
             }
+            else if (this.m_hwCfg.DeviceSubtype == DeviceSubtype.Subtype3612)
+            {
+                this.m_defaultOscillatorFrequency = 14745600;
+            }
             else
             {
                 this.m_defaultOscillatorFrequency = 7372800;
@@ -2476,8 +2480,11 @@ namespace ZentaZo
             {
                 uint modemStatus;
                 // Returns the raw modem-status bits from GetCommModemStatus, reinterpreted as int.
-                // The call's success result is not checked.
-                FileApi.GetCommModemStatus(this.DeviceHandle, out modemStatus);
+                if (!FileApi.GetCommModemStatus(this.DeviceHandle, out modemStatus))
+                {
+                    int lastError = FileApi.GetLastError();
+                    throw new Exception(string.Format("Error {0} from GetCommModemStatus", lastError));
+                }
                 return (int)modemStatus;
             }
         }
@@ -2522,9 +2529,9 @@ namespace ZentaZo
         /// </summary>
         public void ClosePort()
         {
-            // SafeHandle.Close may be called again without harm, and the IsClosed check avoids the
-            // extra call.
-            if (!this.DeviceHandle.IsClosed)
+            // A virtual device or a failed open has no handle. SafeHandle.Close may be called again
+            // without harm, and the IsClosed check avoids the extra call.
+            if (this.DeviceHandle != null && !this.DeviceHandle.IsClosed)
             {
                 this.DeviceHandle.Close();
             }
@@ -2939,9 +2946,8 @@ namespace ZentaZo
             do
             {
                 string portAddress = string.Format("{0}{1}{2}", AddressPrefix, DeviceClass, testIndex);
-                // Each probe opens the port exclusively. Its handle is released only when the
-                // probe object is finalized, so a port may still be held right after this method
-                // returns.
+                // Each probe opens the port exclusively, so an open probe is closed again once its
+                // hardware configuration is read.
                 currentDevice = new ValneNia(testIndex, FileAccess.ReadWriteAccess, FileApi.CreationDisposition.OpenExisting);
 
                 if (currentDevice.DeviceHandle != null)
@@ -2953,6 +2959,7 @@ namespace ZentaZo
                         Description = currentDevice.DeviceType.ToString().TrimStart("Subtype".ToCharArray())
                     };
                     availableDevices.Add(di);
+                    currentDevice.ClosePort();
                 }
 
                 testIndex++;
@@ -3013,11 +3020,16 @@ namespace ZentaZo
             // PortName and IsOpen are not written.
             XmlSerializer serializer = new XmlSerializer(typeof(ValneNia));
 
-            // The writer is closed only if Serialize completes. An exception leaves the file open
-            // until the writer is finalized.
+            // The writer is closed whether or not Serialize completes.
             TextWriter writer = new StreamWriter(@filename);
-            serializer.Serialize(writer, device);
-            writer.Close();
+            try
+            {
+                serializer.Serialize(writer, device);
+            }
+            finally
+            {
+                writer.Close();
+            }
         }
         #endregion Public Methods
     }

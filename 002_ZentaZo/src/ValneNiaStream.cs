@@ -65,8 +65,8 @@ namespace ZentaZo
 
 		public override void Flush()
 		{
-			// Wrappers that flush this stream, such as StreamWriter, will get this exception.
-			throw new NotSupportedException();
+			// Write hands each buffer straight to WriteFile, so nothing is held here to flush.
+			// Wrappers such as StreamWriter flush this stream when they flush or are disposed.
 		}
 
 		public override long Seek(long offset, SeekOrigin origin)

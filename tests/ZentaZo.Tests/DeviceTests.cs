@@ -38,6 +38,7 @@ namespace ZentaZo.Tests
             Assert.Equal(info.FullDescription, device.Description);
 
             ValneNia.ComConfigV4 cfg = device.GetDefaultsForFramingType(ValneNia.Framing.CharacterSyncISO1745);
+            Assert.Equal(14745600u, cfg.Oscillator);
             cfg.BitRate = 57600;
             cfg.SyncCharacter = 0x32;
             device.CommunicationConfiguration = cfg;
@@ -72,6 +73,7 @@ namespace ZentaZo.Tests
 
             Assert.False(device.IsOpen);
             Assert.Null(device.Description);
+            device.ClosePort();
         }
 
         [Fact]

@@ -50,6 +50,13 @@ namespace ZentaZo.Tests
             Assert.Equal(2, stream.Read(buffer, 0, 8));
             Assert.Equal("LO", Encoding.ASCII.GetString(buffer, 0, 2));
             Assert.Equal(0, stream.Read(buffer, 0, 8));
+
+            using (StreamWriter writer = new StreamWriter(stream, Encoding.ASCII))
+            {
+                writer.Write("OK");
+            }
+            Assert.Equal(2, stream.Read(buffer, 0, 8));
+            Assert.Equal("OK", Encoding.ASCII.GetString(buffer, 0, 2));
         }
 
         [Fact]
@@ -62,7 +69,6 @@ namespace ZentaZo.Tests
             Assert.Throws<ArgumentException>(() => stream.Write(buffer, 2, 3));
             Assert.Throws<ArgumentException>(() => stream.Read(buffer, 1, 4));
             Assert.Throws<ArgumentNullException>(() => stream.Write(null, 0, 0));
-            Assert.Throws<NotSupportedException>(() => stream.Flush());
 
             device.ClosePort();
             Assert.False(stream.CanWrite);
