@@ -989,7 +989,7 @@ namespace ZentaZoConfig
                 // the Validated handler clears it. The comparison needs the Monosync resource to
                 // equal the "Monosync" entry added when the framing list is built.
                 if (!m_syncCharTextBoxModified && Convert.ToString(m_comboBoxFraming.SelectedItem) == global::ZentaZoConfig.Properties.Resources.Monosync &&
-                    uint.Parse(m_textBoxSyncChar.Text, System.Globalization.NumberStyles.HexNumber) > 0xFF)
+                    syncChar > 0xFF)
                 {
                     if (MessageBox.Show(global::ZentaZoConfig.Properties.Resources.SyncCharWarning, global::ZentaZoConfig.Properties.Resources.Warning, 
                         MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
