@@ -461,7 +461,7 @@ namespace ZentaZoConfig
             {
                 // Outside advanced mode these two subtypes are offered RS-232 only. Every other
                 // subtype, and advanced mode, get all interfaces except Unspecified.
-                if ((int)m_device.DeviceType == 0x5103 || (int)m_device.DeviceType == 0xE103)
+                if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5103 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5103e)
                 {
                     m_comboBoxElecIntf.Items.Add(ValneNia.Electrical.RS232);
                 }
@@ -513,7 +513,7 @@ namespace ZentaZoConfig
                         if (!m_advancedMode)
                         {
                             // Only some devices support this encoding outside of advanced mode.
-                            if ((int)m_device.DeviceType == 0x3514 || (int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104)
+                            if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e)
                             {
                                 m_comboBoxClockEncoding.Items.Add(c);
                             }
@@ -555,7 +555,7 @@ namespace ZentaZoConfig
 
             // The three listed subtypes and advanced mode get every idle mode; all others get only
             // Sync and Mark.
-            if ((int)m_device.DeviceType == 0x3514 || (int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104 || m_advancedMode)
+            if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e || m_advancedMode)
             {
                 foreach (ValneNia.IdleMode mode in Enum.GetValues(typeof(ValneNia.IdleMode)))
                 {
@@ -669,7 +669,7 @@ namespace ZentaZoConfig
 
             if (!m_advancedMode)
             {
-                if ((int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104 || (int)m_device.DeviceType == 0x3514)
+                if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514)
                 {
                     foreach (ValneNia.Crc crc in Enum.GetValues(typeof(ValneNia.Crc)))
                     {
@@ -1689,7 +1689,7 @@ namespace ZentaZoConfig
                     }
                     else
                     {
-                        if ((int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104 || (int)m_device.DeviceType == 0x3514)
+                        if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514)
                         {
                             if (m_commCfg.PreamblePattern == ValneNia.PreamblePattern.Unspecified)
                             {
@@ -2411,7 +2411,7 @@ namespace ZentaZoConfig
             m_comboBoxIntLoopback.Enabled = true;
 
             // PREAMBLELEN/PATTERN
-            if ((int)m_device.DeviceType == 0x5104 || (int)m_device.DeviceType == 0xE104 || (int)m_device.DeviceType == 0x3514)
+            if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514)
             {
                 // Preamble length is offered only on the three listed subtypes. The pattern list
                 // is filled for every subtype but is not enabled here.
@@ -2966,8 +2966,8 @@ namespace ZentaZoConfig
                     double multiplier;
                     double validate;
 
-                    if ((int)m_device.DeviceType == 0x5104 ||
-                        (int)m_device.DeviceType == 0xE104 || (int)m_device.DeviceType == 0x3514)
+                    if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 ||
+                        m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514)
                     {
                         // Framing is tested before clock encoding, so async always uses a
                         // multiplier of 16 whatever encoding is stored. The fallback multiplier
@@ -3026,9 +3026,9 @@ namespace ZentaZoConfig
                     }
                 }
 
-                if ((int)m_device.DeviceType != 0x5104 && (int)m_device.DeviceType != 0xE104)
+                if (m_device.DeviceType != ValneNia.DeviceSubtype.Subtype5104 && m_device.DeviceType != ValneNia.DeviceSubtype.Subtype5104e)
                 {
-                    if ((int)m_device.DeviceType != 0x3514)
+                    if (m_device.DeviceType != ValneNia.DeviceSubtype.Subtype3514)
                     {
                         // The warning at 70000 and above is shown at most once in a row.
                         // m_notWarnedBitRate stays false until a rate below 70000 is entered, so
