@@ -124,7 +124,7 @@ namespace ZentaZoConfig
                 m_textBoxCommConfig.Text = m_device.CommConfigVersion.ToString();
                 // The type is shown in hex followed by the Virtual resource text; a type of 0x1A2B
                 // appears as "1A2B" plus that text.
-                m_comboBoxDeviceSubtype.Text = ((uint)m_device.DeviceType).ToString("X") + " " + global::ZentaZoConfig.Properties.Resources.Virtual;
+                m_textBoxDeviceSubtype.Text = ((uint)m_device.DeviceType).ToString("X") + " " + global::ZentaZoConfig.Properties.Resources.Virtual;
 
                 // Disable the options.
                 m_comboBoxElecIntf.Enabled = false;
@@ -139,7 +139,7 @@ namespace ZentaZoConfig
             else
             {
                 m_textBoxCommConfig.Text = m_commCfg.ConfigVersion.ToString();
-                m_comboBoxDeviceSubtype.Text = ((uint)m_hwCfg.DeviceSubtype).ToString("X");
+                m_textBoxDeviceSubtype.Text = ((uint)m_hwCfg.DeviceSubtype).ToString("X");
 
                 // Set the default elec intf and clock encoding.
                 m_comboBoxElecIntf.SelectedItem = null;

@@ -46,7 +46,7 @@ namespace ZentaZo.Tests
 
                 Assert.Equal(new[] { "Please Select Device...|", "Error!!|Please select a device...", "Error!!|Please select a device type..." }, ui.Seen);
                 Assert.Equal("ZentaZo Configuration Manager - Virtual Device (3612)", ui.Form.Text);
-                Assert.Equal("3612 <Virtual Device>", ui.Get<TextBox>("m_comboBoxDeviceSubtype").Text);
+                Assert.Equal("3612 <Virtual Device>", ui.Get<TextBox>("m_textBoxDeviceSubtype").Text);
                 Assert.Equal("14745600", ui.Get<TextBox>("m_textBoxOscFreq").Text);
             });
         }
@@ -110,7 +110,7 @@ namespace ZentaZo.Tests
 
                 ui.Open(Adapter1);
                 Assert.Equal("ZentaZo Configuration Manager - ZentaZo1 (3612)", ui.Form.Text);
-                Assert.Equal("3612", ui.Get<TextBox>("m_comboBoxDeviceSubtype").Text);
+                Assert.Equal("3612", ui.Get<TextBox>("m_textBoxDeviceSubtype").Text);
 
                 ui.Pick("m_comboBoxFraming", "Async");
 
@@ -318,7 +318,7 @@ namespace ZentaZo.Tests
                 ui.Then(Adapter1);
                 ui.Click("m_toolStripMenuItemChangeDevice");
                 Assert.Equal("ZentaZo Configuration Manager - ZentaZo1 (3612)", ui.Form.Text);
-                Assert.Equal("3612", ui.Get<TextBox>("m_comboBoxDeviceSubtype").Text);
+                Assert.Equal("3612", ui.Get<TextBox>("m_textBoxDeviceSubtype").Text);
 
                 ui.Then(dialog => dialog.Close());
                 ui.Click("m_toolStripMenuItemChangeDevice");
