@@ -169,7 +169,7 @@ namespace ZentaZoConfig
             {
                 m_textBoxSyncChar.Enabled = false;
                 m_textBoxBitRate.Enabled = false;
-                m_comboBoxSyncChar.Enabled = false;
+                m_comboBoxSyncCharSize.Enabled = false;
                 m_comboBoxStopBits.Enabled = false;
                 m_comboBoxRxTimingSrc.Enabled = false;
                 m_comboBoxTxTimingSrc.Enabled = false;
@@ -200,8 +200,8 @@ namespace ZentaZoConfig
             m_prevOscillatorFrequency = m_device.CommunicationConfiguration.Oscillator;
             m_textBoxBitRate.ResetText();
 
-            m_comboBoxSyncChar.SelectedItem = null;
-            m_comboBoxSyncChar.ResetText();
+            m_comboBoxSyncCharSize.SelectedItem = null;
+            m_comboBoxSyncCharSize.ResetText();
 
             m_comboBoxStopBits.SelectedItem = null;
             m_comboBoxStopBits.ResetText();
@@ -291,7 +291,7 @@ namespace ZentaZoConfig
                 m_comboBoxCrcPoly.SelectedItem = m_commCfg.CrcPolynomial;
 
                 // Cast to int so the value matches the boxed int items.
-                m_comboBoxSyncChar.SelectedItem = (int)m_commCfg.SyncCharacterSize;
+                m_comboBoxSyncCharSize.SelectedItem = (int)m_commCfg.SyncCharacterSize;
 
                 // StopBits and Parity are item indices, so they go through SelectedIndex.
                 m_comboBoxStopBits.SelectedIndex = m_commCfg.StopBits;
@@ -395,27 +395,27 @@ namespace ZentaZoConfig
         {
             // The items are boxed ints, not strings, so every selection into this box must pass an
             // int, as the (int) and Convert.ToInt32 conversions elsewhere do.
-            m_comboBoxSyncChar.Items.Clear();
+            m_comboBoxSyncCharSize.Items.Clear();
             
             if (!m_advancedMode)
             {
                 // Outside advanced mode, a size of 0 is offered only for Raw and ExternalSync. The
                 // raw and external sync configuration relies on that entry when it selects 0.
                 if (m_commCfg.Framing == ValneNia.Framing.Raw || m_commCfg.Framing == ValneNia.Framing.ExternalSync)
-                    m_comboBoxSyncChar.Items.Add(0);
+                    m_comboBoxSyncCharSize.Items.Add(0);
 
-                m_comboBoxSyncChar.Items.Add(16);
-                m_comboBoxSyncChar.Items.Add(12);
-                m_comboBoxSyncChar.Items.Add(8);
-                m_comboBoxSyncChar.Items.Add(6);
+                m_comboBoxSyncCharSize.Items.Add(16);
+                m_comboBoxSyncCharSize.Items.Add(12);
+                m_comboBoxSyncCharSize.Items.Add(8);
+                m_comboBoxSyncCharSize.Items.Add(6);
             }
             else
             {
-                m_comboBoxSyncChar.Items.Add(16);
-                m_comboBoxSyncChar.Items.Add(12);
-                m_comboBoxSyncChar.Items.Add(8);
-                m_comboBoxSyncChar.Items.Add(6);
-                m_comboBoxSyncChar.Items.Add(0);
+                m_comboBoxSyncCharSize.Items.Add(16);
+                m_comboBoxSyncCharSize.Items.Add(12);
+                m_comboBoxSyncCharSize.Items.Add(8);
+                m_comboBoxSyncCharSize.Items.Add(6);
+                m_comboBoxSyncCharSize.Items.Add(0);
             }
         }
 
@@ -1014,9 +1014,9 @@ namespace ZentaZoConfig
 
         private void syncCharSizeComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (m_comboBoxSyncChar.SelectedItem != null)
+            if (m_comboBoxSyncCharSize.SelectedItem != null)
             {
-                m_commCfg.SyncCharacterSize = Convert.ToByte(m_comboBoxSyncChar.SelectedItem);
+                m_commCfg.SyncCharacterSize = Convert.ToByte(m_comboBoxSyncCharSize.SelectedItem);
             }
         }
 
@@ -2011,10 +2011,10 @@ namespace ZentaZoConfig
             m_comboBoxCrcPoly.SelectedItem = index ? m_commCfg.CrcPolynomial : null;
 
             // SYNC CHAR
-            index = m_comboBoxSyncChar.SelectedItem != null;
+            index = m_comboBoxSyncCharSize.SelectedItem != null;
             PopulateSyncCharSizeComboBox();
-            m_comboBoxSyncChar.Enabled = true;
-			if( index ) m_comboBoxSyncChar.SelectedItem = Convert.ToInt32(m_commCfg.SyncCharacterSize);
+            m_comboBoxSyncCharSize.Enabled = true;
+			if( index ) m_comboBoxSyncCharSize.SelectedItem = Convert.ToInt32(m_commCfg.SyncCharacterSize);
 
             // STOP BITS
             m_comboBoxStopBits.Enabled = true;
@@ -2212,20 +2212,20 @@ namespace ZentaZoConfig
                 // The sync size items are boxed ints, and SelectedItem is matched with Equals. The
                 // value must therefore be an int; a byte 8 matches no item and the selection stays
                 // empty.
-                m_comboBoxSyncChar.SelectedItem = 0x8;
-                m_comboBoxSyncChar.Enabled = false;
+                m_comboBoxSyncCharSize.SelectedItem = 0x8;
+                m_comboBoxSyncCharSize.Enabled = false;
             }
             else if (m_biSync)
             {
                 m_textBoxSyncChar.Text = m_commCfg.SyncCharacter.ToString("X");
-                m_comboBoxSyncChar.SelectedItem = 0x10;
-                m_comboBoxSyncChar.Enabled = false;
+                m_comboBoxSyncCharSize.SelectedItem = 0x10;
+                m_comboBoxSyncCharSize.Enabled = false;
             }
             else
             {
                 m_textBoxSyncChar.Text = m_commCfg.SyncCharacter.ToString("X");
-                m_comboBoxSyncChar.SelectedItem = (int)m_commCfg.SyncCharacterSize;
-                m_comboBoxSyncChar.Enabled = true;
+                m_comboBoxSyncCharSize.SelectedItem = (int)m_commCfg.SyncCharacterSize;
+                m_comboBoxSyncCharSize.Enabled = true;
             }
 
             m_textBoxSyncChar.Enabled = true;
@@ -2277,12 +2277,12 @@ namespace ZentaZoConfig
             if (!m_advancedMode)
             {
                 // SYNC
-                m_comboBoxSyncChar.Enabled = false;
+                m_comboBoxSyncCharSize.Enabled = false;
             }
             PopulateSyncCharSizeComboBox();
             // 0 is an int entry that exists only in the Raw/ExternalSync list and the advanced
             // list.
-            m_comboBoxSyncChar.SelectedItem = 0x0;
+            m_comboBoxSyncCharSize.SelectedItem = 0x0;
 
             // Merge frames, irrelevant in raw
             m_commCfg.MergeFrames = true;
@@ -2324,9 +2324,9 @@ namespace ZentaZoConfig
 
             // SYNC
             PopulateSyncCharSizeComboBox();
-            m_comboBoxSyncChar.SelectedItem = (int)m_commCfg.SyncCharacterSize;
-            m_comboBoxSyncChar.Enabled = false;
-            m_comboBoxSyncChar.Text = null;
+            m_comboBoxSyncCharSize.SelectedItem = (int)m_commCfg.SyncCharacterSize;
+            m_comboBoxSyncCharSize.Enabled = false;
+            m_comboBoxSyncCharSize.Text = null;
 
             // Merge frames, irrelevant in externalsync
             m_commCfg.MergeFrames = true;
@@ -2545,9 +2545,9 @@ namespace ZentaZoConfig
             m_textBoxSyncChar.ResetText();
             m_textBoxSyncChar.Enabled = false;
             
-            m_comboBoxSyncChar.SelectedItem = null;
-            m_comboBoxSyncChar.ResetText();
-            m_comboBoxSyncChar.Enabled = false;
+            m_comboBoxSyncCharSize.SelectedItem = null;
+            m_comboBoxSyncCharSize.ResetText();
+            m_comboBoxSyncCharSize.Enabled = false;
 
             m_comboBoxIdleMode.Items.Clear();
             m_comboBoxIdleMode.SelectedItem = null;
@@ -2568,9 +2568,9 @@ namespace ZentaZoConfig
         private void UnconfigureForRaw()
         {
             // Raw framing only sets the sync size, so only that box is cleared.
-            m_comboBoxSyncChar.SelectedItem = null;
-            m_comboBoxSyncChar.SelectedIndex = -1;
-            m_comboBoxSyncChar.Enabled = false;
+            m_comboBoxSyncCharSize.SelectedItem = null;
+            m_comboBoxSyncCharSize.SelectedIndex = -1;
+            m_comboBoxSyncCharSize.Enabled = false;
         }
 
         /// <summary>
@@ -2578,9 +2578,9 @@ namespace ZentaZoConfig
         /// </summary>
         private void UnconfigureForExternalSync()
         {
-            m_comboBoxSyncChar.SelectedItem = null;
-            m_comboBoxSyncChar.SelectedIndex = -1;
-            m_comboBoxSyncChar.Enabled = false;
+            m_comboBoxSyncCharSize.SelectedItem = null;
+            m_comboBoxSyncCharSize.SelectedIndex = -1;
+            m_comboBoxSyncCharSize.Enabled = false;
         }
 
         /// <summary>
@@ -2755,7 +2755,7 @@ namespace ZentaZoConfig
             bool dpllSrcIndex = m_comboBoxDpllSrc.SelectedIndex != -1;
 
             // SYNC CHAR
-            bool syncChrIndex = m_comboBoxSyncChar.SelectedItem != null;
+            bool syncChrIndex = m_comboBoxSyncCharSize.SelectedItem != null;
 
             // SDLC SHARE ZERO
             bool shareFlagsIndex = m_comboBoxSdlcShareFlags.SelectedIndex != -1;
@@ -2899,7 +2899,7 @@ namespace ZentaZoConfig
             }
 
             // SYNC CHAR
-            m_comboBoxSyncChar.SelectedItem = syncChrIndex ? (int)m_commCfg.SyncCharacterSize : (object)null;
+            m_comboBoxSyncCharSize.SelectedItem = syncChrIndex ? (int)m_commCfg.SyncCharacterSize : (object)null;
 
             // SDLC SHARE ZERO
             if (shareFlagsIndex)
@@ -3770,8 +3770,8 @@ namespace ZentaZoConfig
                 m_commCfg.SdlcAutoRetransmit = true;
             }
             node = rootNode.SelectSingleNode("CommunicationConfiguration//SyncCharacterSize");
-            if (m_comboBoxSyncChar.Items.Count > 0)
-                m_comboBoxSyncChar.SelectedItem = Convert.ToInt32(node.FirstChild.Value);
+            if (m_comboBoxSyncCharSize.Items.Count > 0)
+                m_comboBoxSyncCharSize.SelectedItem = Convert.ToInt32(node.FirstChild.Value);
             else
                 m_commCfg.SyncCharacterSize = Convert.ToByte(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//SdlcFlagsShareZero");

@@ -156,8 +156,8 @@ namespace ZentaZo.Tests
                 ui.Pick("m_comboBoxFraming", "Monosync");
                 ValneNia.ComConfigV4 cfg = Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg");
                 Assert.Equal(ValneNia.Framing.CharacterSync, cfg.Framing);
-                Assert.Equal("8", ui.Combo("m_comboBoxSyncChar").Text);
-                Assert.False(ui.Combo("m_comboBoxSyncChar").Enabled);
+                Assert.Equal("8", ui.Combo("m_comboBoxSyncCharSize").Text);
+                Assert.False(ui.Combo("m_comboBoxSyncCharSize").Enabled);
                 Assert.Equal("10", ui.Get<TextBox>("m_textBoxSyncChar").Text);
 
                 ui.Then(Ui.Press(DialogResult.No));
@@ -169,14 +169,14 @@ namespace ZentaZo.Tests
                 Assert.Equal(0x10u, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").SyncCharacter);
 
                 ui.Pick("m_comboBoxFraming", "Bisync");
-                Assert.Equal("16", ui.Combo("m_comboBoxSyncChar").Text);
-                Assert.False(ui.Combo("m_comboBoxSyncChar").Enabled);
+                Assert.Equal("16", ui.Combo("m_comboBoxSyncCharSize").Text);
+                Assert.False(ui.Combo("m_comboBoxSyncCharSize").Enabled);
                 Assert.Equal("1610", ui.Get<TextBox>("m_textBoxSyncChar").Text);
                 Assert.True(Ui.Field<bool>(ui.Form, "m_biSync"));
                 Assert.False(Ui.Field<bool>(ui.Form, "m_monoSync"));
 
                 ui.Pick("m_comboBoxFraming", "CharacterSyncISO1745");
-                Assert.True(ui.Combo("m_comboBoxSyncChar").Enabled);
+                Assert.True(ui.Combo("m_comboBoxSyncCharSize").Enabled);
                 Assert.False(Ui.Field<bool>(ui.Form, "m_biSync"));
             });
         }

@@ -282,7 +282,7 @@ namespace ZentaZo.Tests
                 ui.Click("m_toolStripMenuItemResetToDefault");
 
                 Assert.Equal("RS232", ui.Combo("m_comboBoxElecIntf").Text);
-                Assert.Equal("0", ui.Combo("m_comboBoxSyncChar").Text);
+                Assert.Equal("0", ui.Combo("m_comboBoxSyncCharSize").Text);
                 Assert.Equal(ValneNia.Framing.Raw, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").Framing);
                 Assert.Equal(9600u, Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg").BitRate);
             });
@@ -353,7 +353,7 @@ namespace ZentaZo.Tests
 
                 Assert.Empty(ui.Seen.Skip(1));
                 Assert.Equal("Bisync", ui.Combo("m_comboBoxFraming").Text);
-                Assert.Equal("16", ui.Combo("m_comboBoxSyncChar").Text);
+                Assert.Equal("16", ui.Combo("m_comboBoxSyncCharSize").Text);
                 Assert.Equal("3232", ui.Get<TextBox>("m_textBoxSyncChar").Text);
                 ValneNia.ComConfigV4 cfg = Ui.Field<ValneNia.ComConfigV4>(ui.Form, "m_commCfg");
                 Assert.Equal(ValneNia.Framing.CharacterSync, cfg.Framing);
