@@ -1944,19 +1944,19 @@ namespace ZentaZoConfig
             m_comboBoxFraming.Enabled = true;
 
             // CLOCK ENCODING
-            bool index = m_comboBoxClockEncoding.SelectedItem != null;
+            bool wasSelected = m_comboBoxClockEncoding.SelectedItem != null;
             PopulateClockEncodingComboBox(); // To bypass types
             m_comboBoxClockEncoding.Enabled = true;
-            m_comboBoxClockEncoding.SelectedItem = index ? m_commCfg.ClockEncoding.ToString() : null;
+            m_comboBoxClockEncoding.SelectedItem = wasSelected ? m_commCfg.ClockEncoding.ToString() : null;
 
             // SDLC
-            index = m_comboBoxSdlcAddrMode.SelectedItem != null;
+            wasSelected = m_comboBoxSdlcAddrMode.SelectedItem != null;
             // Rebuilding clears Items and with them the selection. Whether a value was selected is
             // noted first and restored from m_commCfg afterwards. The advanced lists hold every
             // enum value, which lifts the per-subtype limits.
             PopulateSdlcAddrModeComboBox(); // To bypass types
             m_comboBoxSdlcAddrMode.Enabled = true;
-            m_comboBoxSdlcAddrMode.SelectedItem = index ? m_commCfg.SdlcAddressMode : null;
+            m_comboBoxSdlcAddrMode.SelectedItem = wasSelected ? m_commCfg.SdlcAddressMode : null;
 
             PopulateSdlcAddrCharComboBox(); // To bypass types
             m_comboBoxSdlcAddrChar.Enabled = true;
@@ -1968,16 +1968,16 @@ namespace ZentaZoConfig
             m_textBoxSyncChar.Enabled = true;
 
             // RSET SOURCE          
-            index = m_comboBoxRxTimingSrc.SelectedItem != null;
+            wasSelected = m_comboBoxRxTimingSrc.SelectedItem != null;
             PopulateRxTimingSrcComboBox();
             m_comboBoxRxTimingSrc.Enabled = true;
-            m_comboBoxRxTimingSrc.SelectedItem = index ? m_commCfg.RsetSource : null;
+            m_comboBoxRxTimingSrc.SelectedItem = wasSelected ? m_commCfg.RsetSource : null;
 
             // TSET SOURCE
-            index = m_comboBoxTxTimingSrc.SelectedItem != null;
+            wasSelected = m_comboBoxTxTimingSrc.SelectedItem != null;
             PopulateTxTimingSrcComboBox();
             m_comboBoxTxTimingSrc.Enabled = true;
-            m_comboBoxTxTimingSrc.SelectedItem = index ? m_commCfg.TsetSource : null;
+            m_comboBoxTxTimingSrc.SelectedItem = wasSelected ? m_commCfg.TsetSource : null;
 
             // TSET DIR
             m_comboBoxTsetDirection.Enabled = true;
@@ -1992,7 +1992,7 @@ namespace ZentaZoConfig
             m_comboBoxPostTxDelay.Enabled = true;
 
             // CRC PRESET
-            index = m_comboBoxCrcPreset.SelectedItem != null;
+            wasSelected = m_comboBoxCrcPreset.SelectedItem != null;
             PopulateCrcPresetComboBox();
             m_comboBoxCrcPreset.Enabled = true;
             if (m_commCfg.CrcPresetOnes)
@@ -2005,40 +2005,40 @@ namespace ZentaZoConfig
             }
 
             // CRC POLY
-            index = m_comboBoxCrcPoly.SelectedItem != null;
+            wasSelected = m_comboBoxCrcPoly.SelectedItem != null;
             PopulateCrcPolyComboBox();
             m_comboBoxCrcPoly.Enabled = true;
-            m_comboBoxCrcPoly.SelectedItem = index ? m_commCfg.CrcPolynomial : null;
+            m_comboBoxCrcPoly.SelectedItem = wasSelected ? m_commCfg.CrcPolynomial : null;
 
             // SYNC CHAR
-            index = m_comboBoxSyncCharSize.SelectedItem != null;
+            wasSelected = m_comboBoxSyncCharSize.SelectedItem != null;
             PopulateSyncCharSizeComboBox();
             m_comboBoxSyncCharSize.Enabled = true;
-			if( index ) m_comboBoxSyncCharSize.SelectedItem = Convert.ToInt32(m_commCfg.SyncCharacterSize);
+			if( wasSelected ) m_comboBoxSyncCharSize.SelectedItem = Convert.ToInt32(m_commCfg.SyncCharacterSize);
 
             // STOP BITS
             m_comboBoxStopBits.Enabled = true;
 
             // CHAR SIZE
-            index = m_comboBoxCharSize.SelectedItem != null;
+            wasSelected = m_comboBoxCharSize.SelectedItem != null;
             PopulateCharSizeComboBox();
             m_comboBoxCharSize.Enabled = true;
-            if (index) m_comboBoxCharSize.SelectedItem = m_commCfg.CharacterSize.ToString();
+            if (wasSelected) m_comboBoxCharSize.SelectedItem = m_commCfg.CharacterSize.ToString();
 
             // PARITY
             m_comboBoxParity.Enabled = true;
 
             // IDLE MODE
-            index = m_comboBoxIdleMode.SelectedItem != null;
+            wasSelected = m_comboBoxIdleMode.SelectedItem != null;
             PopulateIdleModeComboBox();
             m_comboBoxIdleMode.Enabled = true;
-            m_comboBoxIdleMode.SelectedItem = index ? m_commCfg.IdleMode : null;
+            m_comboBoxIdleMode.SelectedItem = wasSelected ? m_commCfg.IdleMode : null;
 
             // INTERNAL LOOPBACK
-            index = m_comboBoxIntLoopback.SelectedItem != null;
+            wasSelected = m_comboBoxIntLoopback.SelectedItem != null;
             PopulateIntLoopbackComboBox();
             m_comboBoxIntLoopback.Enabled = true;
-            if (index)
+            if (wasSelected)
             {
                 if (m_commCfg.Loopback)
                 {
@@ -2057,16 +2057,16 @@ namespace ZentaZoConfig
             m_comboBoxBrgSrc.Enabled = true;
 
             // PREAMBLE PATTERN
-            index = m_comboBoxPreamblePattern.SelectedItem != null;
+            wasSelected = m_comboBoxPreamblePattern.SelectedItem != null;
             PopulatePreamblePatternComboBox();
             m_comboBoxPreamblePattern.Enabled = true;
-            m_comboBoxPreamblePattern.SelectedItem = index ? m_commCfg.PreamblePattern.ToString() : null;
+            m_comboBoxPreamblePattern.SelectedItem = wasSelected ? m_commCfg.PreamblePattern.ToString() : null;
 
             // PREAMBLE LENGTH
-            index = m_comboBoxPreambleLength.SelectedItem != null;
+            wasSelected = m_comboBoxPreambleLength.SelectedItem != null;
             PopulatePreambleLengthComboBox();
             m_comboBoxPreambleLength.Enabled = true;
-            if (index)
+            if (wasSelected)
             {
                 m_comboBoxPreambleLength.SelectedItem = m_commCfg.PreambleLength.ToString();
             }
@@ -2698,73 +2698,73 @@ namespace ZentaZoConfig
             #region Saved Values
 
             // ELEC INTF
-            bool elecIntfIndex = m_comboBoxElecIntf.SelectedItem != null;
+            bool elecIntfSelected = m_comboBoxElecIntf.SelectedItem != null;
 
             // FRAMING
-            bool framingIndex = m_comboBoxFraming.SelectedItem != null;
+            bool framingSelected = m_comboBoxFraming.SelectedItem != null;
 
             // CLOCK ENCODING
-            bool clockEncodingIndex = m_comboBoxClockEncoding.SelectedItem != null;
+            bool clockEncodingSelected = m_comboBoxClockEncoding.SelectedItem != null;
 
             // PRETX
-            bool preTxIndex = m_comboBoxPreTxDelay.SelectedItem != null;
+            bool preTxSelected = m_comboBoxPreTxDelay.SelectedItem != null;
 
             // POSTTX
-            bool postTxIndex = m_comboBoxPostTxDelay.SelectedItem != null;
+            bool postTxSelected = m_comboBoxPostTxDelay.SelectedItem != null;
 
             // PARITY
-            bool parityIndex = m_comboBoxParity.SelectedIndex != -1;
+            bool paritySelected = m_comboBoxParity.SelectedIndex != -1;
 
             // CHAR SIZE
-            bool charSizeIndex = m_comboBoxCharSize.SelectedItem != null;
+            bool charSizeSelected = m_comboBoxCharSize.SelectedItem != null;
 
             // STOP BITS
-            bool stopBitsIndex = m_comboBoxStopBits.SelectedIndex != -1;
+            bool stopBitsSelected = m_comboBoxStopBits.SelectedIndex != -1;
 
             // INTERNAL LOOPBACK
-            bool intLoopIndex = m_comboBoxIntLoopback.SelectedIndex != -1;
+            bool intLoopbackSelected = m_comboBoxIntLoopback.SelectedIndex != -1;
 
             // RSET SRC
-            bool rsetSrcIndex = m_comboBoxRxTimingSrc.SelectedItem != null;
+            bool rsetSrcSelected = m_comboBoxRxTimingSrc.SelectedItem != null;
 
             // TSET SRC
-            bool tsetSrcIndex = m_comboBoxTxTimingSrc.SelectedItem != null;
+            bool tsetSrcSelected = m_comboBoxTxTimingSrc.SelectedItem != null;
 
             // TSET DIRECTION
-            bool tsetDirecIndex = m_comboBoxTsetDirection.SelectedIndex != -1;
+            bool tsetDirectionSelected = m_comboBoxTsetDirection.SelectedIndex != -1;
 
             // BRG SRC
-            bool brgSrcIndex = m_comboBoxBrgSrc.SelectedIndex != -1;
+            bool brgSrcSelected = m_comboBoxBrgSrc.SelectedIndex != -1;
 
             // CRC POLY
-            bool crcIndex = m_comboBoxCrcPoly.SelectedItem != null;
+            bool crcPolySelected = m_comboBoxCrcPoly.SelectedItem != null;
 
             // CRC PRESET
-            bool crcPresetIndex = m_comboBoxCrcPreset.SelectedIndex != -1;
+            bool crcPresetSelected = m_comboBoxCrcPreset.SelectedIndex != -1;
 
             // IDLE MODE
-            bool idleModeIndex = m_comboBoxIdleMode.SelectedItem != null;
+            bool idleModeSelected = m_comboBoxIdleMode.SelectedItem != null;
 
             // SDLC ADDR MODE
-            bool addrModeIndex = m_comboBoxSdlcAddrMode.SelectedItem != null;
+            bool addrModeSelected = m_comboBoxSdlcAddrMode.SelectedItem != null;
 
             // SDLC ADDR CHAR
-            bool addrCharIndex = m_comboBoxSdlcAddrChar.SelectedItem != null;
+            bool addrCharSelected = m_comboBoxSdlcAddrChar.SelectedItem != null;
 
             // DPLL SRCE
-            bool dpllSrcIndex = m_comboBoxDpllSrc.SelectedIndex != -1;
+            bool dpllSrcSelected = m_comboBoxDpllSrc.SelectedIndex != -1;
 
             // SYNC CHAR
-            bool syncChrIndex = m_comboBoxSyncCharSize.SelectedItem != null;
+            bool syncCharSizeSelected = m_comboBoxSyncCharSize.SelectedItem != null;
 
             // SDLC SHARE ZERO
-            bool shareFlagsIndex = m_comboBoxSdlcShareFlags.SelectedIndex != -1;
+            bool shareFlagsSelected = m_comboBoxSdlcShareFlags.SelectedIndex != -1;
 
             // PREAMBLE LENGTH
-            bool plIndex = m_comboBoxPreambleLength.SelectedItem != null;
+            bool preambleLengthSelected = m_comboBoxPreambleLength.SelectedItem != null;
 
             // PREAMBLE PATTERN
-            bool ppIndex = m_comboBoxPreamblePattern.SelectedItem != null;
+            bool preamblePatternSelected = m_comboBoxPreamblePattern.SelectedItem != null;
 
             #endregion
 
@@ -2772,7 +2772,7 @@ namespace ZentaZoConfig
             SetDefaultSettings();
 
             // ELEC INTF
-            m_comboBoxElecIntf.SelectedItem = elecIntfIndex ? m_commCfg.Electrical : null;
+            m_comboBoxElecIntf.SelectedItem = elecIntfSelected ? m_commCfg.Electrical : null;
 
             // FRAMING
             if (m_monoSync)
@@ -2790,29 +2790,29 @@ namespace ZentaZoConfig
             }
             else
             {
-                m_comboBoxFraming.SelectedItem = framingIndex ? m_commCfg.Framing : null;
+                m_comboBoxFraming.SelectedItem = framingSelected ? m_commCfg.Framing : null;
             }
 
             // CLOCK ENCODING
-            m_comboBoxClockEncoding.SelectedItem = clockEncodingIndex ? m_commCfg.ClockEncoding.ToString() : null;
+            m_comboBoxClockEncoding.SelectedItem = clockEncodingSelected ? m_commCfg.ClockEncoding.ToString() : null;
 
             // PRETX
-            m_comboBoxPreTxDelay.SelectedItem = preTxIndex ? m_commCfg.PreTxDelayTime.ToString() : (object)null;
+            m_comboBoxPreTxDelay.SelectedItem = preTxSelected ? m_commCfg.PreTxDelayTime.ToString() : (object)null;
 
             // POSTTX
-            m_comboBoxPostTxDelay.SelectedItem = postTxIndex ? m_commCfg.PostTxDelayTime.ToString() : (object)null;
+            m_comboBoxPostTxDelay.SelectedItem = postTxSelected ? m_commCfg.PostTxDelayTime.ToString() : (object)null;
 
             // PARITY
-            m_comboBoxParity.SelectedIndex = parityIndex ? m_commCfg.Parity : -1;
+            m_comboBoxParity.SelectedIndex = paritySelected ? m_commCfg.Parity : -1;
 
             // CHAR SIZE
-            m_comboBoxCharSize.SelectedItem = charSizeIndex ? m_commCfg.CharacterSize.ToString() : (object)null;
+            m_comboBoxCharSize.SelectedItem = charSizeSelected ? m_commCfg.CharacterSize.ToString() : (object)null;
 
             // STOP BITS
-            m_comboBoxStopBits.SelectedIndex = stopBitsIndex ? m_commCfg.StopBits : -1;
+            m_comboBoxStopBits.SelectedIndex = stopBitsSelected ? m_commCfg.StopBits : -1;
 
             // INTERNAL LOOPBACK
-            if (intLoopIndex)
+            if (intLoopbackSelected)
             {
                 if (!m_commCfg.Loopback)
                 {
@@ -2825,13 +2825,13 @@ namespace ZentaZoConfig
             }
 
             // RSET SRC
-            m_comboBoxRxTimingSrc.SelectedItem = (clockEncodingIndex && rsetSrcIndex) ? m_commCfg.RsetSource : (object)null;
+            m_comboBoxRxTimingSrc.SelectedItem = (clockEncodingSelected && rsetSrcSelected) ? m_commCfg.RsetSource : (object)null;
 
             // TSET SRC
-            m_comboBoxTxTimingSrc.SelectedItem = (clockEncodingIndex && tsetSrcIndex) ? m_commCfg.TsetSource : (object)null;
+            m_comboBoxTxTimingSrc.SelectedItem = (clockEncodingSelected && tsetSrcSelected) ? m_commCfg.TsetSource : (object)null;
 
             // TSET DIRECTION
-            if (tsetDirecIndex)
+            if (tsetDirectionSelected)
             {
                 if (!m_commCfg.TsetFromHere)
                 {
@@ -2848,7 +2848,7 @@ namespace ZentaZoConfig
             m_textBoxOscFreq.Text = m_commCfg.Oscillator.ToString();
 
             // BRG SRC
-            if (brgSrcIndex)
+            if (brgSrcSelected)
             {
                 if (!m_commCfg.BrgSourceFromRset)
                 {
@@ -2861,10 +2861,10 @@ namespace ZentaZoConfig
             }
 
             // CRC POLY
-            m_comboBoxCrcPoly.SelectedItem = crcIndex ? m_commCfg.CrcPolynomial : (object)null;
+            m_comboBoxCrcPoly.SelectedItem = crcPolySelected ? m_commCfg.CrcPolynomial : (object)null;
 
             // CRC PRESET
-            if (crcPresetIndex)
+            if (crcPresetSelected)
             {
                 if (!m_commCfg.CrcPresetOnes)
                 {
@@ -2877,16 +2877,16 @@ namespace ZentaZoConfig
             }
 
             // IDLE MODE
-            m_comboBoxIdleMode.SelectedItem = idleModeIndex ? m_commCfg.IdleMode : (object)null;
+            m_comboBoxIdleMode.SelectedItem = idleModeSelected ? m_commCfg.IdleMode : (object)null;
 
             // SDLC ADRR MODE
-            m_comboBoxSdlcAddrMode.SelectedItem = addrModeIndex ? m_commCfg.SdlcAddressMode : (object)null;
+            m_comboBoxSdlcAddrMode.SelectedItem = addrModeSelected ? m_commCfg.SdlcAddressMode : (object)null;
 
             // SDLC ADDR CHAR
-            m_comboBoxSdlcAddrChar.SelectedItem = addrCharIndex ? m_commCfg.SdlcAddress.ToString("X2") : (object)null;
+            m_comboBoxSdlcAddrChar.SelectedItem = addrCharSelected ? m_commCfg.SdlcAddress.ToString("X2") : (object)null;
 
             // DPLL SRCE
-            if (dpllSrcIndex)
+            if (dpllSrcSelected)
             {
                 if (!m_commCfg.DpllBaseFromRset)
                 {
@@ -2899,10 +2899,10 @@ namespace ZentaZoConfig
             }
 
             // SYNC CHAR
-            m_comboBoxSyncCharSize.SelectedItem = syncChrIndex ? (int)m_commCfg.SyncCharacterSize : (object)null;
+            m_comboBoxSyncCharSize.SelectedItem = syncCharSizeSelected ? (int)m_commCfg.SyncCharacterSize : (object)null;
 
             // SDLC SHARE ZERO
-            if (shareFlagsIndex)
+            if (shareFlagsSelected)
             {
                 if (!m_commCfg.SdlcFlagsShareZero)
                 {
@@ -2915,10 +2915,10 @@ namespace ZentaZoConfig
             }
 
             // PREAMBLE LENGTH
-            m_comboBoxPreambleLength.SelectedItem = plIndex ? m_commCfg.PreambleLength.ToString() : (object)null;
+            m_comboBoxPreambleLength.SelectedItem = preambleLengthSelected ? m_commCfg.PreambleLength.ToString() : (object)null;
 
             // PREAMBLE PATTERN
-            m_comboBoxPreamblePattern.SelectedItem = ppIndex ? m_commCfg.PreamblePattern.ToString() : (object)null;
+            m_comboBoxPreamblePattern.SelectedItem = preamblePatternSelected ? m_commCfg.PreamblePattern.ToString() : (object)null;
 
             m_textBoxSyncChar.Text = m_commCfg.SyncCharacter.ToString("X");
 
