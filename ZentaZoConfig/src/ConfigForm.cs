@@ -2797,16 +2797,16 @@ namespace ZentaZoConfig
             m_comboBoxClockEncoding.SelectedItem = clockEncodingSelected ? m_commCfg.ClockEncoding.ToString() : null;
 
             // PRETX
-            m_comboBoxPreTxDelay.SelectedItem = preTxSelected ? m_commCfg.PreTxDelayTime.ToString() : (object)null;
+            m_comboBoxPreTxDelay.SelectedItem = preTxSelected ? m_commCfg.PreTxDelayTime.ToString() : null;
 
             // POSTTX
-            m_comboBoxPostTxDelay.SelectedItem = postTxSelected ? m_commCfg.PostTxDelayTime.ToString() : (object)null;
+            m_comboBoxPostTxDelay.SelectedItem = postTxSelected ? m_commCfg.PostTxDelayTime.ToString() : null;
 
             // PARITY
             m_comboBoxParity.SelectedIndex = paritySelected ? m_commCfg.Parity : -1;
 
             // CHAR SIZE
-            m_comboBoxCharSize.SelectedItem = charSizeSelected ? m_commCfg.CharacterSize.ToString() : (object)null;
+            m_comboBoxCharSize.SelectedItem = charSizeSelected ? m_commCfg.CharacterSize.ToString() : null;
 
             // STOP BITS
             m_comboBoxStopBits.SelectedIndex = stopBitsSelected ? m_commCfg.StopBits : -1;
@@ -2825,10 +2825,10 @@ namespace ZentaZoConfig
             }
 
             // RSET SRC
-            m_comboBoxRxTimingSrc.SelectedItem = (clockEncodingSelected && rsetSrcSelected) ? m_commCfg.RsetSource : (object)null;
+            m_comboBoxRxTimingSrc.SelectedItem = (clockEncodingSelected && rsetSrcSelected) ? m_commCfg.RsetSource : null;
 
             // TSET SRC
-            m_comboBoxTxTimingSrc.SelectedItem = (clockEncodingSelected && tsetSrcSelected) ? m_commCfg.TsetSource : (object)null;
+            m_comboBoxTxTimingSrc.SelectedItem = (clockEncodingSelected && tsetSrcSelected) ? m_commCfg.TsetSource : null;
 
             // TSET DIRECTION
             if (tsetDirectionSelected)
@@ -2861,7 +2861,7 @@ namespace ZentaZoConfig
             }
 
             // CRC POLY
-            m_comboBoxCrcPoly.SelectedItem = crcPolySelected ? m_commCfg.CrcPolynomial : (object)null;
+            m_comboBoxCrcPoly.SelectedItem = crcPolySelected ? m_commCfg.CrcPolynomial : null;
 
             // CRC PRESET
             if (crcPresetSelected)
@@ -2877,13 +2877,13 @@ namespace ZentaZoConfig
             }
 
             // IDLE MODE
-            m_comboBoxIdleMode.SelectedItem = idleModeSelected ? m_commCfg.IdleMode : (object)null;
+            m_comboBoxIdleMode.SelectedItem = idleModeSelected ? m_commCfg.IdleMode : null;
 
             // SDLC ADRR MODE
-            m_comboBoxSdlcAddrMode.SelectedItem = addrModeSelected ? m_commCfg.SdlcAddressMode : (object)null;
+            m_comboBoxSdlcAddrMode.SelectedItem = addrModeSelected ? m_commCfg.SdlcAddressMode : null;
 
             // SDLC ADDR CHAR
-            m_comboBoxSdlcAddrChar.SelectedItem = addrCharSelected ? m_commCfg.SdlcAddress.ToString("X2") : (object)null;
+            m_comboBoxSdlcAddrChar.SelectedItem = addrCharSelected ? m_commCfg.SdlcAddress.ToString("X2") : null;
 
             // DPLL SRCE
             if (dpllSrcSelected)
@@ -2899,7 +2899,7 @@ namespace ZentaZoConfig
             }
 
             // SYNC CHAR
-            m_comboBoxSyncCharSize.SelectedItem = syncCharSizeSelected ? (int)m_commCfg.SyncCharacterSize : (object)null;
+            m_comboBoxSyncCharSize.SelectedItem = syncCharSizeSelected ? (int)m_commCfg.SyncCharacterSize : null;
 
             // SDLC SHARE ZERO
             if (shareFlagsSelected)
@@ -2915,10 +2915,10 @@ namespace ZentaZoConfig
             }
 
             // PREAMBLE LENGTH
-            m_comboBoxPreambleLength.SelectedItem = preambleLengthSelected ? m_commCfg.PreambleLength.ToString() : (object)null;
+            m_comboBoxPreambleLength.SelectedItem = preambleLengthSelected ? m_commCfg.PreambleLength.ToString() : null;
 
             // PREAMBLE PATTERN
-            m_comboBoxPreamblePattern.SelectedItem = preamblePatternSelected ? m_commCfg.PreamblePattern.ToString() : (object)null;
+            m_comboBoxPreamblePattern.SelectedItem = preamblePatternSelected ? m_commCfg.PreamblePattern.ToString() : null;
 
             m_textBoxSyncChar.Text = m_commCfg.SyncCharacter.ToString("X");
 
