@@ -2964,7 +2964,7 @@ namespace ZentaZoConfig
                 if (m_device.IsVirtualDevice)
                 {
                     double multiplier;
-                    double validate;
+                    double divider;
 
                     if (m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104 ||
                         m_device.DeviceType == ValneNia.DeviceSubtype.Subtype5104e || m_device.DeviceType == ValneNia.DeviceSubtype.Subtype3514)
@@ -2994,8 +2994,8 @@ namespace ZentaZoConfig
                         // from that count. With a 14745600 Hz oscillator in async (multiplier 16),
                         // 9600 gives a divider of 96 and stays 9600. A request of 10000 gives
                         // 92.16, which rounds to 92 and becomes 10017.39, stored as 10017.
-                        validate = Convert.ToDouble(m_commCfg.Oscillator) / (bitRateDouble * multiplier);
-                        bitRateDouble = Convert.ToDouble(m_commCfg.Oscillator) / multiplier / Math.Round(validate);
+                        divider = Convert.ToDouble(m_commCfg.Oscillator) / (bitRateDouble * multiplier);
+                        bitRateDouble = Convert.ToDouble(m_commCfg.Oscillator) / multiplier / Math.Round(divider);
 
                     }
                     else
@@ -3021,8 +3021,8 @@ namespace ZentaZoConfig
                         // divider and add the 2 back when recomputing. With 14745600 Hz, async
                         // (16) and 9600: 14745600 / 307200 = 48, minus 2 is 46, and 14745600 / (32
                         // × 48) returns 9600 exactly.
-                        validate = Convert.ToDouble(m_commCfg.Oscillator) / (2.0 * multiplier * bitRateDouble) - 2.0;
-                        bitRateDouble = Convert.ToDouble(m_commCfg.Oscillator) / (2.0 * multiplier * (Math.Round(validate) + 2.0));
+                        divider = Convert.ToDouble(m_commCfg.Oscillator) / (2.0 * multiplier * bitRateDouble) - 2.0;
+                        bitRateDouble = Convert.ToDouble(m_commCfg.Oscillator) / (2.0 * multiplier * (Math.Round(divider) + 2.0));
                     }
                 }
 
