@@ -122,7 +122,7 @@ namespace ZentaZo
             /// <returns>A string containing the port name of the object.</returns>
             public override string ToString()
             {
-                return string.Format("{0} ({1})", PortName, Description); ;
+                return string.Format("{0} ({1})", PortName, Description);
             }        
         }
 
@@ -2165,9 +2165,8 @@ namespace ZentaZo
             // false.
             this.PortNumber = DefaultPortNumber;
             this.m_deviceSubType = localDeviceSubType;
-            // Matches ComConfigVersionV4, because a virtual device has no driver to report its
-            // version.
-            this.m_commConfigVersion = 4;
+            // A virtual device has no driver to report its version.
+            this.m_commConfigVersion = ComConfigVersionV4;
 
             // The oscillator defaults follow the crystal values listed on ComConfigV4.Oscillator:
             // 20 MHz for 5104, 5104e and 3514, 14.7456 MHz for 3612, otherwise 7.3728 MHz.
@@ -2719,9 +2718,7 @@ namespace ZentaZo
         {
             // EscapeCommFunction returns false on failure. The Win32 error is not read here, so
             // callers only learn success or failure.
-            bool rcRtsTrans = FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.ClrRts);
-
-            return rcRtsTrans;
+            return FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.ClrRts);
         }
 
         /// <summary>
@@ -2730,9 +2727,7 @@ namespace ZentaZo
         /// <returns>True if the function succeeded.</returns>
         public bool SetRts()
         {
-            bool rcRtsTrans = FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.SetRts);
-
-            return rcRtsTrans;
+            return FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.SetRts);
         }
 
         /// <summary>
@@ -2741,9 +2736,7 @@ namespace ZentaZo
         /// <returns>True if the function succeeded.</returns>
         public bool ClearDtr()
         {
-            bool rcDtrTrans = FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.ClrDtr);
-
-            return rcDtrTrans;
+            return FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.ClrDtr);
         }
 
         /// <summary>
@@ -2752,9 +2745,7 @@ namespace ZentaZo
         /// <returns>True if the function succeeded.</returns>
         public bool SetDtr()
         {
-            bool rcDtrTrans = FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.SetDtr);
-
-            return rcDtrTrans;
+            return FileApi.EscapeCommFunction(this.DeviceHandle, FileApi.ModemControlFunctions.SetDtr);
         }
 
         /// <summary>
@@ -2901,7 +2892,7 @@ namespace ZentaZo
             commCfg.Framing = Framing.Sdlc;
             commCfg.ClockEncoding = ClockEncodingMethod.None;
             commCfg.SdlcAddressMode = AddressMode.FromAny;
-            commCfg.SdlcAddress = (byte)'\xFF';
+            commCfg.SdlcAddress = 0xFF;
             commCfg.SdlcFlagsShareZero = true;
             commCfg.RsetSource = TimingSource.Brg;
             commCfg.TsetSource = TimingSource.Brg;
@@ -2945,7 +2936,6 @@ namespace ZentaZo
             // number therefore hides every port above it.
             do
             {
-                string portAddress = string.Format("{0}{1}{2}", AddressPrefix, DeviceClass, testIndex);
                 // Each probe opens the port exclusively, so an open probe is closed again once its
                 // hardware configuration is read.
                 currentDevice = new ValneNia(testIndex, FileAccess.ReadWriteAccess, FileApi.CreationDisposition.OpenExisting);
@@ -3021,7 +3011,7 @@ namespace ZentaZo
             XmlSerializer serializer = new XmlSerializer(typeof(ValneNia));
 
             // The writer is closed whether or not Serialize completes.
-            TextWriter writer = new StreamWriter(@filename);
+            TextWriter writer = new StreamWriter(filename);
             try
             {
                 serializer.Serialize(writer, device);

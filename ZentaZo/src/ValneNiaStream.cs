@@ -122,8 +122,8 @@ namespace ZentaZo
 			// new array.
 			byte[] writeBuffer = new byte[count];
 			Array.Copy(buffer, offset, writeBuffer, 0, count);
-			uint count_written;
-			if (!FileApi.WriteFile(m_device.DeviceHandle, writeBuffer, (uint)count, out count_written, IntPtr.Zero))
+			uint numBytesWritten;
+			if (!FileApi.WriteFile(m_device.DeviceHandle, writeBuffer, (uint)count, out numBytesWritten, IntPtr.Zero))
 			{
 				int err = FileApi.GetLastError();
 				throw new IOException(string.Format("Error {0} from Write\n", err));
