@@ -132,7 +132,7 @@ namespace ZentaZoConfig
             // FormatException.
             PortNumber = Convert.ToInt32(
                ((ValneNia.DeviceInformation)m_comboBoxAvailableDevices.SelectedItem).PortName.
-                  TrimStart("ZentaZo".ToCharArray()));
+                  TrimStart(ValneNia.DeviceClass.ToCharArray()));
 
             // This is the only case that this.DeviceInfo gets set. The other
             // cases must be set at the device type selection level...
