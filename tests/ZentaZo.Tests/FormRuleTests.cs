@@ -7,7 +7,7 @@ using Xunit;
 namespace ZentaZo.Tests
 {
     /// <summary>
-    /// The rules of the guided configuration that the window's jobs rest on.
+    /// The rules of the guided configuration that the window's tasks rest on.
     /// </summary>
     public class ConfigFormRuleTests
     {

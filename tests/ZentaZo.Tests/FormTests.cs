@@ -8,17 +8,17 @@ using ZentaZoConfig;
 namespace ZentaZo.Tests
 {
     /// <summary>
-    /// The jobs of the ZentaZoConfig window, one test each, through ConfigForm and
+    /// What the ZentaZoConfig window does, one test a task, through ConfigForm and
     /// DeviceSelectionForm as the program joins them.
     /// </summary>
-    public class ConfigFormJobTests
+    public class ConfigFormTests
     {
         private static readonly Action<Form> Virtual5104 = Ui.Choose("*** NO DEVICE ***", "5104 (Z16C32)");
         private static readonly Action<Form> Adapter0 = Ui.Choose("ZentaZo0 (5104)");
         private static readonly Action<Form> Adapter1 = Ui.Choose("ZentaZo1 (3612)");
 
         [Fact]
-        public void Job01_NoDeviceOfATypeOpensAVirtualDevice()
+        public void NoDeviceOfATypeOpensAVirtualDevice()
         {
             Ui.Run(ui =>
             {
@@ -52,7 +52,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job01_ClosingTheDeviceDialogEndsTheProgram()
+        public void ClosingTheDeviceDialogEndsTheProgram()
         {
             Ui.Run(ui =>
             {
@@ -64,7 +64,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job02_FramingFillsTheControlsWithItsDefaults()
+        public void FramingFillsTheControlsWithItsDefaults()
         {
             Ui.Run(ui =>
             {
@@ -98,7 +98,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job02_FramingOnAnAdapterShowsTheBoardsValues()
+        public void FramingOnAnAdapterShowsTheBoardsValues()
         {
             Ui.Run(ui =>
             {
@@ -134,7 +134,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job03_SetConfigurationWritesValidatesAndReadsBack()
+        public void SetConfigurationWritesValidatesAndReadsBack()
         {
             Ui.Run(ui =>
             {
@@ -169,7 +169,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job04_AdvancedModeLiftsTheRules()
+        public void AdvancedModeLiftsTheRules()
         {
             Ui.Run(ui =>
             {
@@ -201,7 +201,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job04_AdvancedModeKeepsItsFramingAndGivesTheBoxesBack()
+        public void AdvancedModeKeepsItsFramingAndGivesTheBoxesBack()
         {
             Ui.Run(ui =>
             {
@@ -228,7 +228,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job05_SaveConfigurationMakesTheFormsConfigurationTheBoardsDefault()
+        public void SaveConfigurationMakesTheFormsConfigurationTheBoardsDefault()
         {
             Ui.Run(ui =>
             {
@@ -253,7 +253,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job06_ResetReturnsToNoFraming()
+        public void ResetReturnsToNoFraming()
         {
             Ui.Run(ui =>
             {
@@ -271,7 +271,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job07_ResetToDefaultLoadsTheFramingsDefaults()
+        public void ResetToDefaultLoadsTheFramingsDefaults()
         {
             Ui.Run(ui =>
             {
@@ -289,7 +289,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job08_RestoreFactoryDefaultsShowsTheFactoryConfiguration()
+        public void RestoreFactoryDefaultsShowsTheFactoryConfiguration()
         {
             Ui.Run(ui =>
             {
@@ -309,7 +309,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job09_ChangeDeviceSwitchesOnOkAndKeepsTheDeviceOtherwise()
+        public void ChangeDeviceSwitchesOnOkAndKeepsTheDeviceOtherwise()
         {
             Ui.Run(ui =>
             {
@@ -328,7 +328,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job10And11_SettingsFileRoundTrip()
+        public void SettingsFileRoundTrip()
         {
             string file = Path.Combine(Adapters.StateDir, "settings.xml");
             Ui.Run(ui =>
@@ -366,7 +366,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job12_CopiesTheConfigurationAsCode()
+        public void CopiesTheConfigurationAsCode()
         {
             Ui.Run(ui =>
             {
@@ -383,7 +383,7 @@ namespace ZentaZo.Tests
         }
 
         [Fact]
-        public void Job13_ExitClosesTheWindow()
+        public void ExitClosesTheWindow()
         {
             Ui.Run(ui =>
             {
