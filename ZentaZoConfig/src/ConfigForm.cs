@@ -3518,6 +3518,13 @@ namespace ZentaZoConfig
             configFile.Validate((sender, args) => { ConfigXmlValidationEventHandler(sender, args); valid = false; });
             if (!valid)
                 return;
+            // A root element that the schema does not declare raises no event; its validity stays
+            // NotKnown. Such a file gets the same box and is not applied either.
+            if (configFile.DocumentElement.SchemaInfo.Validity != XmlSchemaValidity.Valid)
+            {
+                MessageBox.Show("Could not find schema information for the element '" + configFile.DocumentElement.Name + "'.", global::ZentaZoConfig.Properties.Resources.InvalidXml, MessageBoxButtons.OKCancel, MessageBoxIcon.Error);
+                return;
+            }
 
             XmlElement rootNode = configFile.DocumentElement;
 
@@ -3738,7 +3745,9 @@ namespace ZentaZoConfig
             else
                 m_commCfg.SdlcAddress = Convert.ToByte(node.FirstChild.Value);
             node = rootNode.SelectSingleNode("CommunicationConfiguration//DpllBaseFromRset");
-            if (m_comboBoxDpllSrc.Items.Count > 0)
+            // The DPLL Source box always has items, but its handler's rules (which clear BRG
+            // Source) only belong to a clocking that uses the DPLL, and only then is it enabled.
+            if (m_comboBoxDpllSrc.Enabled)
             {
                 if (node.FirstChild.Value.ToLower() == "false")
                 {

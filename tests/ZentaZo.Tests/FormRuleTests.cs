@@ -201,6 +201,32 @@ namespace ZentaZo.Tests
                 File.WriteAllText(file, "not xml");
                 ui.Call("OpenSettingsFile", file);
                 Assert.StartsWith("The specified xml file doesn't specify values that are within a valid range.|Data at the root level", ui.Seen.Last());
+
+                int seen = ui.Seen.Count;
+                File.WriteAllText(file, "<?xml version=\"1.0\"?><Notes><Note>x</Note></Notes>");
+                ui.Call("OpenSettingsFile", file);
+                Assert.Equal(seen + 1, ui.Seen.Count);
+                Assert.StartsWith("The specified xml file doesn't specify values that are within a valid range.|", ui.Seen.Last());
+                Assert.Equal("Async", ui.Combo("m_comboBoxFraming").Text);
+            });
+        }
+
+        [Fact]
+        public void ImportOfASavedFileSetsWithNoMessage()
+        {
+            string file = Path.Combine(Adapters.StateDir, "sdlc.xml");
+            Ui.Run(ui =>
+            {
+                ui.Open(Virtual5104);
+                ui.Pick("m_comboBoxFraming", "Sdlc");
+                ui.Call("SaveSettingsToXMLFile", file);
+
+                ui.Call("OpenSettingsFile", file);
+                Assert.Equal("Internal Source", ui.Combo("m_comboBoxBrgSrc").Text);
+                ui.Click("m_buttonSetConfig");
+
+                Assert.Empty(ui.Seen.Skip(1));
+                Assert.Equal(9596u, Ui.Field<ValneNia>(ui.Form, "m_device").CommunicationConfiguration.BitRate);
             });
         }
     }
